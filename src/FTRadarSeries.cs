@@ -1,0 +1,8 @@
+namespace BriteZo.iOS;
+
+/// <summary>
+/// Adds no members; all behavior comes from FTPolarSeries.
+/// </summary>
+public class FTRadarSeries : FTPolarSeries
+{
+}
