@@ -8,10 +8,8 @@ using UIKit;
 
 namespace BriteZo.iOS
 {
-	internal class DrawingContext : Drawing
+	internal partial class DrawingContext : Drawing
 	{
-		internal CGContext Context { get; set; }
-		internal BriteZoSegment Segment { get; set; }
 		/// <summary>
 		/// Fills and optionally strokes a rectangle, rounding each corner separately when a corner
 		/// radius is set. The graphics state is always restored before returning, on both the

@@ -3,8 +3,6 @@ namespace BriteZo.iOS
 	using CoreAnimation;
 	using CoreGraphics;
 	using Foundation;
-	using BriteZo;
-	using BriteZo.iOS.Axis;
 	using System;
 	using System.Drawing;
 	using System.Linq;

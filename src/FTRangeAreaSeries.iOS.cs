@@ -4,7 +4,6 @@ using Foundation;
 using UIKit;
 using CoreGraphics;
 using CoreAnimation;
-using Syncfusion.Utils.IOS;
 using System.Linq;
 using System.Drawing;
 

@@ -1,0 +1,8 @@
+using System;
+
+namespace BriteZo.iOS
+{
+    public enum SplineType
+    {
+    }
+}
