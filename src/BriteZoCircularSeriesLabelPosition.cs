@@ -4,5 +4,9 @@ namespace BriteZo.iOS
 {
     public enum BriteZoCircularSeriesLabelPosition
     {
+        Inside,
+        Outside,
+        OutsideExtended,
+        Inner
     }
 }

@@ -4,5 +4,9 @@ namespace BriteZo.iOS
 {
     public enum BriteZoDataMarkerPosition
     {
+        Top,
+        Center,
+        Bottom,
+        None
     }
 }

@@ -4,5 +4,16 @@ namespace BriteZo.iOS
 {
     public enum BriteZoDataMarkerType
     {
+        Ellipse,
+        Square,
+        Triangle,
+        InvertedTriangle,
+        Diamond,
+        Pentagon,
+        Hexagon,
+        Cross,
+        Plus,
+        HorizontalLine,
+        VerticalLine
     }
 }

@@ -4,5 +4,13 @@ namespace BriteZo.iOS
 {
     public enum BriteZoDateTimeDeltaType
     {
+        Auto,
+        Years,
+        Months,
+        Days,
+        Hours,
+        Minutes,
+        Seconds,
+        Milliseconds
     }
 }

@@ -4,5 +4,13 @@ namespace BriteZo.iOS
 {
     public enum BriteZoDateTimeIntervalType
     {
+        Auto,
+        Years,
+        Months,
+        Days,
+        Hours,
+        Minutes,
+        Seconds,
+        Milliseconds
     }
 }

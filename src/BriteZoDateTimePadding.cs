@@ -4,5 +4,13 @@ namespace BriteZo.iOS
 {
     public enum BriteZoDateTimePadding
     {
+        Auto,
+        None,
+        Round,
+        RoundStart,
+        RoundEnd,
+        PrependInterval,
+        AppendInterval,
+        Additional
     }
 }

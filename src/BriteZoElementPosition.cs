@@ -4,5 +4,9 @@ namespace BriteZo.iOS
 {
     public enum BriteZoElementPosition
     {
+        Left,
+        Top,
+        Right,
+        Bottom
     }
 }

@@ -4,5 +4,6 @@ namespace BriteZo.iOS
 {
     public enum BriteZoLabelPlacement
     {
+        BetweenTicks
     }
 }

@@ -4,5 +4,10 @@ namespace BriteZo.iOS
 {
     public enum BriteZoLegendPosition
     {
+        Top,
+        Bottom,
+        Left,
+        Right,
+        Float
     }
 }

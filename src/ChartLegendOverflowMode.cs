@@ -4,5 +4,7 @@ namespace BriteZo.iOS
 {
     public enum ChartLegendOverflowMode
     {
+        Wrap,
+        Scroll
     }
 }

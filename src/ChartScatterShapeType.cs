@@ -4,5 +4,14 @@ namespace BriteZo.iOS
 {
     public enum ChartScatterShapeType
     {
+        Ellipse,
+        Rectangle,
+        Triangle,
+        InvertedTriangle,
+        Diamond,
+        Pentagon,
+        Hexagon,
+        Cross,
+        Plus
     }
 }

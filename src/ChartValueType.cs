@@ -4,5 +4,10 @@ namespace BriteZo.iOS
 {
     public enum ChartValueType
     {
+        Double,
+        DateTime,
+        String,
+        TimeSpan,
+        Logarithmic
     }
 }

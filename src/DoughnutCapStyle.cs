@@ -4,5 +4,10 @@ namespace BriteZo.iOS
 {
     public enum DoughnutCapStyle
     {
+        BothFlat,
+        BothCurve,
+        StartCurve,
+        EndCurve,
+        Flat
     }
 }

@@ -73,7 +73,7 @@ namespace BriteZo.iOS
             FTAxis xAxis = GetXAxis();
             FTAxis yAxis = GetYAxis();
 
-            if (CoordinateUnit == ChartAnnotationCoordinateUnit.Logical)
+            if (CoordinateUnit == ChartCoordinateUnit.Values)
             {
                 if (xAxis == null || yAxis == null)
                 {
@@ -99,7 +99,7 @@ namespace BriteZo.iOS
                 double x2Val = ChartUtils.ObjectToDouble(X2);
                 double y2Val = Y2;
 
-                if (CoordinateUnit == ChartAnnotationCoordinateUnit.Logical)
+                if (CoordinateUnit == ChartCoordinateUnit.Values)
                 {
                     if (!xAxis.IsVertical)
                     {

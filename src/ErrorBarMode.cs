@@ -4,5 +4,8 @@ namespace BriteZo.iOS
 {
     public enum ErrorBarMode
     {
+        Both,
+        Horizontal,
+        Vertical
     }
 }

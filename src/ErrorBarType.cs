@@ -4,5 +4,10 @@ namespace BriteZo.iOS
 {
     public enum ErrorBarType
     {
+        Fixed,
+        Percentage,
+        StandardDeviation,
+        StandardErrors,
+        Custom
     }
 }

@@ -1530,17 +1530,17 @@ namespace BriteZo.iOS
             double width = ContentContainer.Frame.Size.Width;
             double y;
             double height;
-            if (_minorScaleStyle.Position == FTRangeNavigatorScaleStylePosition.Inside && _majorScaleStyle.Position == FTRangeNavigatorScaleStylePosition.Inside)
+            if (_minorScaleStyle.Position == FTRangeNavigatorScalePosition.Inside && _majorScaleStyle.Position == FTRangeNavigatorScalePosition.Inside)
             {
                 y = ClipRect.Location.Y;
                 height = ClipRect.Size.Height;
             }
-            else if (_majorScaleStyle.Position == FTRangeNavigatorScaleStylePosition.Inside)
+            else if (_majorScaleStyle.Position == FTRangeNavigatorScalePosition.Inside)
             {
                 y = ClipRect.Location.Y;
                 height = ClipRect.Size.Height - _marginBottom;
             }
-            else if (_minorScaleStyle.Position == FTRangeNavigatorScaleStylePosition.Inside)
+            else if (_minorScaleStyle.Position == FTRangeNavigatorScalePosition.Inside)
             {
                 y = ClipRect.Location.Y + _marginTop;
                 height = ClipRect.Size.Height - _marginTop;

@@ -4,5 +4,13 @@ namespace BriteZo.iOS
 {
     public enum FTDateTimeRangeNavigatorIntervalType
     {
+        Year,
+        Quarter,
+        Month,
+        Week,
+        Day,
+        Hour,
+        Minute,
+        Second
     }
 }

@@ -4,5 +4,11 @@ namespace BriteZo.iOS
 {
     public enum FTRangeNavigatorThumbShape
     {
+        Default,
+        Circle,
+        Square,
+        Diamond,
+        LeftArrow,
+        RightArrow
     }
 }

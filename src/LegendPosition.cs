@@ -4,5 +4,7 @@ namespace BriteZo.iOS
 {
     public enum LegendPosition
     {
+        Outside,
+        Inside
     }
 }

@@ -4,5 +4,8 @@ namespace BriteZo.iOS
 {
     public enum PieGroupMode
     {
+        Value,
+        Percentage,
+        Angle
     }
 }

@@ -4,5 +4,9 @@ namespace BriteZo.iOS
 {
     public enum SplineType
     {
+        Natural,
+        Monotonic,
+        Cardinal,
+        Clamped
     }
 }

@@ -2,5 +2,6 @@
 using System;
 namespace CoreFoundation
 {
+    /// <summary>src/ only names the namespace (using CoreFoundation); this type keeps the namespace present.</summary>
     public class DispatchQueue { }
 }

@@ -2,7 +2,6 @@
 using System;
 namespace CoreText
 {
+    /// <summary>src/ only names the namespace (using CoreText); this type keeps the namespace present.</summary>
     public class CTFont { }
-    public class CTLine { }
-    public class CTStringAttributes { }
 }

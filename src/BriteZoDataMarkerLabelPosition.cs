@@ -1,0 +1,12 @@
+using System;
+
+namespace BriteZo.iOS
+{
+    public enum BriteZoDataMarkerLabelPosition
+    {
+        Auto,
+        Inner,
+        Center,
+        Outer
+    }
+}

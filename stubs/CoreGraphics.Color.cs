@@ -1,0 +1,84 @@
+// Stand-in for the iOS host API (CoreGraphics): only the members that src/ calls, so the library runs off the device.
+using System;
+using nfloat = System.Runtime.InteropServices.NFloat;
+
+namespace CoreGraphics
+{
+    /// <summary>An RGBA colour, each component in 0..1.</summary>
+    public class CGColor
+    {
+        public CGColor(double red, double green, double blue, double alpha)
+        {
+            Components = new nfloat[] { (nfloat)red, (nfloat)green, (nfloat)blue, (nfloat)alpha };
+        }
+
+        /// <summary>Red, green, blue and alpha.</summary>
+        public nfloat[] Components { get; }
+
+        public nfloat Alpha
+        {
+            get { return Components[3]; }
+        }
+
+        public override string ToString()
+        {
+            return "RGBA(" + Components[0] + ", " + Components[1] + ", " + Components[2] + ", " + Components[3] + ")";
+        }
+    }
+
+    /// <summary>The colour space a gradient is built in; only device RGB is used.</summary>
+    public class CGColorSpace
+    {
+        private CGColorSpace()
+        {
+        }
+
+        public static CGColorSpace CreateDeviceRGB()
+        {
+            return new CGColorSpace();
+        }
+    }
+
+    /// <summary>Colours and their stop locations (0..1) of a gradient.</summary>
+    public class CGGradient
+    {
+        public CGGradient(CGColorSpace colorspace, CGColor[] colors, nfloat[] locations)
+        {
+            ColorSpace = colorspace;
+            Colors = colors;
+            Locations = locations;
+        }
+
+        public CGColorSpace ColorSpace { get; }
+
+        public CGColor[] Colors { get; }
+
+        public nfloat[] Locations { get; }
+    }
+
+    [Flags]
+    public enum CGGradientDrawingOptions
+    {
+        None = 0,
+    }
+
+    public enum CGLineCap
+    {
+        Butt,
+        Round,
+        Square,
+    }
+
+    public enum CGLineJoin
+    {
+        Miter,
+        Round,
+    }
+
+    public enum CGPathDrawingMode
+    {
+        Fill = 0,
+        Stroke = 2,
+        FillStroke = 3,
+    }
+}
