@@ -2,7 +2,13 @@ using System;
 
 namespace BriteZo.iOS
 {
-    public class BriteZoColorPalette
+    public enum BriteZoColorPalette
     {
+        None,
+        Metro,
+        TomatoSpectrum,
+        Pineapple,
+        Natural,
+        Custom
     }
 }

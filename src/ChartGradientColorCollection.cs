@@ -1,8 +1,11 @@
-using System;
+using System.Collections.ObjectModel;
 
 namespace BriteZo.iOS
 {
-    public class ChartGradientColorCollection
+    /// <summary>
+    /// Gradient fills of a colour model; series take them in turn by index.
+    /// </summary>
+    public class ChartGradientColorCollection : ObservableCollection<ChartGradientColor>
     {
     }
 }

@@ -2,7 +2,11 @@ using System;
 
 namespace BriteZo.iOS
 {
-    public class ChartPolarAngle
+    public enum ChartPolarAngle
     {
+        Rotate0,
+        Rotate90,
+        Rotate180,
+        Rotate270
     }
 }

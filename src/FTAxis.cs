@@ -1587,7 +1587,7 @@ namespace BriteZo.iOS
 			}
 
 			// Labels outside on the left or top side add the inside padding to the hit area.
-			if (LabelStyle.LabelsPosition == ChartAxisLabelPosition.Outside)
+			if (LabelStyle.LabelsPosition == BriteZoAxisElementPosition.Outside)
 			{
 				if (IsVertical && !OpposedPosition)
 					rect.Width += InsidePadding;

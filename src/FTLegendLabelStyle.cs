@@ -2,7 +2,10 @@ using System;
 
 namespace BriteZo.iOS
 {
-    public class FTLegendLabelStyle
+    /// <summary>
+    /// Label style of legend items; the legend sets its colour and font.
+    /// </summary>
+    public class FTLegendLabelStyle : FTLabelStyle
     {
     }
 }

@@ -4,5 +4,10 @@ namespace BriteZo.iOS
 {
     public enum FTTrendlineType
     {
+        Linear,
+        Exponential,
+        Power,
+        Logarithmic,
+        Polynomial
     }
 }

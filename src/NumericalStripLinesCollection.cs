@@ -1,8 +1,13 @@
-using System;
+using System.Collections.ObjectModel;
+using System.Runtime.InteropServices;
 
 namespace BriteZo.iOS
 {
-    public class NumericalStripLinesCollection
+    /// <summary>
+    /// Represents the list of <see cref="BriteZoNumericalStripLine"/> object.
+    /// </summary>
+    [ComVisible(false)]
+    public class NumericalStripLinesCollection : ObservableCollection<BriteZoNumericalStripLine>
     {
     }
 }
