@@ -7,6 +7,7 @@ namespace BriteZo.iOS
         Inside,
         Outside,
         OutsideExtended,
-        Inner
+        Inner,
+        None
     }
 }

@@ -1,8 +1,9 @@
-using System;
+using Foundation;
 
 namespace BriteZo.iOS
 {
-    public class BriteZoSelectionChangingInfo
+    public class BriteZoSelectionChangingInfo : BriteZoSelectionInfo
     {
+        public bool Cancel { get; set; }
     }
 }

@@ -1507,7 +1507,7 @@ namespace BriteZo.iOS
                 ActualPosition = BriteZoElementPosition.Right;
                 // With markers shown at a position other than None, the anchor moves outward by
                 // the marker radius so the pointer clears the marker.
-                if (Series.DataMarker.ShowMarker && ((FTCircularSeries)Series).DataMarkerPosition != BriteZoDataMarkerPosition.None)
+                if (Series.DataMarker.ShowMarker && ((FTCircularSeries)Series).DataMarkerPosition != BriteZoCircularSeriesLabelPosition.None)
                 {
                     ActualPreferredLocation = new CGPoint(ActualPreferredLocation.X + GetRadiusOfSegment(), ActualPreferredLocation.Y);
                     tooltipFrame.X = ActualPreferredLocation.X;
@@ -1527,7 +1527,7 @@ namespace BriteZo.iOS
                 }
 
                 ActualPosition = BriteZoElementPosition.Bottom;
-                if (Series.DataMarker.ShowMarker && ((FTCircularSeries)Series).DataMarkerPosition != BriteZoDataMarkerPosition.None)
+                if (Series.DataMarker.ShowMarker && ((FTCircularSeries)Series).DataMarkerPosition != BriteZoCircularSeriesLabelPosition.None)
                 {
                     ActualPreferredLocation = new CGPoint(ActualPreferredLocation.X, ActualPreferredLocation.Y + GetRadiusOfSegment());
                     tooltipFrame.Y = ActualPreferredLocation.Y;
@@ -1541,7 +1541,7 @@ namespace BriteZo.iOS
                 // point up and one point taller.
                 nfloat hVariable = 1, wVariable = 1;
                 ActualPosition = BriteZoElementPosition.Bottom;
-                if (Series.DataMarker.ShowMarker && ((FTCircularSeries)Series).DataMarkerPosition != BriteZoDataMarkerPosition.None)
+                if (Series.DataMarker.ShowMarker && ((FTCircularSeries)Series).DataMarkerPosition != BriteZoCircularSeriesLabelPosition.None)
                 {
                     ActualPreferredLocation = new CGPoint(ActualPreferredLocation.X, ActualPreferredLocation.Y + GetRadiusOfSegment());
                     tooltipFrame.Y = ActualPreferredLocation.Y;
@@ -1560,7 +1560,7 @@ namespace BriteZo.iOS
                     hVariable = 2;
                 }
                 ActualPosition = BriteZoElementPosition.Left;
-                if (Series.DataMarker.ShowMarker && ((FTCircularSeries)Series).DataMarkerPosition != BriteZoDataMarkerPosition.None)
+                if (Series.DataMarker.ShowMarker && ((FTCircularSeries)Series).DataMarkerPosition != BriteZoCircularSeriesLabelPosition.None)
                 {
                     ActualPreferredLocation = new CGPoint((ActualPreferredLocation.X - GetRadiusOfSegment()), ActualPreferredLocation.Y);
                     tooltipFrame.X = ActualPreferredLocation.X;
@@ -1579,7 +1579,7 @@ namespace BriteZo.iOS
                     hVariable -= 2;
                 }
                 ActualPosition = BriteZoElementPosition.Left;
-                if (Series.DataMarker.ShowMarker && ((FTCircularSeries)Series).DataMarkerPosition != BriteZoDataMarkerPosition.None)
+                if (Series.DataMarker.ShowMarker && ((FTCircularSeries)Series).DataMarkerPosition != BriteZoCircularSeriesLabelPosition.None)
                 {
                     ActualPreferredLocation = new CGPoint((ActualPreferredLocation.X - GetRadiusOfSegment()), ActualPreferredLocation.Y);
                     tooltipFrame.X = ActualPreferredLocation.X;
@@ -1602,7 +1602,7 @@ namespace BriteZo.iOS
                     wVariable = 2;
                 }
                 ActualPosition = BriteZoElementPosition.Top;
-                if (Series.DataMarker.ShowMarker && ((FTCircularSeries)Series).DataMarkerPosition != BriteZoDataMarkerPosition.None)
+                if (Series.DataMarker.ShowMarker && ((FTCircularSeries)Series).DataMarkerPosition != BriteZoCircularSeriesLabelPosition.None)
                 {
                     ActualPreferredLocation = new CGPoint((ActualPreferredLocation.X), ActualPreferredLocation.Y - GetRadiusOfSegment());
                     tooltipFrame.Y = ActualPreferredLocation.Y;
@@ -1624,7 +1624,7 @@ namespace BriteZo.iOS
                     hVariableTemp = 0;
                 }
                 ActualPosition = BriteZoElementPosition.Right;
-                if (Series.DataMarker.ShowMarker && ((FTCircularSeries)Series).DataMarkerPosition != BriteZoDataMarkerPosition.None)
+                if (Series.DataMarker.ShowMarker && ((FTCircularSeries)Series).DataMarkerPosition != BriteZoCircularSeriesLabelPosition.None)
                 {
                     ActualPreferredLocation = new CGPoint((ActualPreferredLocation.X + GetRadiusOfSegment()), ActualPreferredLocation.Y);
                     tooltipFrame.X = ActualPreferredLocation.X;

@@ -1,8 +1,238 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using CoreGraphics;
+using Foundation;
+using UIKit;
 
 namespace BriteZo.iOS
 {
-    public class BriteZoTrackballBehavior
+    /// <summary>
+    /// Follows a touch across the plot area: at the touch's X it finds the nearest point of each visible
+    /// Cartesian series, lets the chart's delegate change their labels (DidTrackballLabelsGenerate), and
+    /// draws on the adornment layer a line through the touch, a marker on each point and a label beside it.
+    /// Lifting the touch hides it.
+    /// </summary>
+    public class BriteZoTrackballBehavior : BriteZoBehavior
     {
+        private readonly List<BriteZoPointInfo> pointInfos = new List<BriteZoPointInfo>();
+
+        private bool isActive;
+
+        public BriteZoTrackballBehavior()
+        {
+            LineStyle = new BriteZoTrackballLineStyle();
+            MarkerStyle = new BriteZoTrackballMarkerStyle();
+            LabelStyle = new BriteZoTrackballLabelStyle();
+        }
+
+        public BriteZoTrackballLineStyle LineStyle { get; set; }
+
+        public BriteZoTrackballMarkerStyle MarkerStyle { get; set; }
+
+        public BriteZoTrackballLabelStyle LabelStyle { get; set; }
+
+        public bool ShowLine { get; set; } = true;
+
+        /// <summary>
+        /// The points that the trackball shows now, one per series.
+        /// </summary>
+        public IReadOnlyList<BriteZoPointInfo> PointInfos => pointInfos;
+
+        internal CGPoint LocationInChart { get; set; }
+
+        internal bool IsActive()
+        {
+            return isActive;
+        }
+
+        public override void TouchesBegan(NSSet touches, UIEvent uiEvent)
+        {
+            Show(ChartUtils.GetTouchPoint(touches));
+        }
+
+        public override void TouchesMoved(NSSet touches, UIEvent uiEvent)
+        {
+            Show(ChartUtils.GetTouchPoint(touches));
+        }
+
+        public override void TouchesEnded(NSSet touches, UIEvent uiEvent)
+        {
+            Hide();
+        }
+
+        public override void TouchesCancelled(NSSet touches, UIEvent uiEvent)
+        {
+            Hide();
+        }
+
+        /// <summary>
+        /// Shows the trackball at a point in the chart's coordinates; a point outside the plot area hides it.
+        /// </summary>
+        public void Show(CGPoint location)
+        {
+            if (Chart == null)
+            {
+                return;
+            }
+
+            CGRect plot = Chart.SeriesClipRect;
+            if (!plot.Contains(location))
+            {
+                Hide();
+                return;
+            }
+
+            LocationInChart = location;
+            pointInfos.Clear();
+            float x = (float)(location.X - plot.X);
+            float y = (float)(location.Y - plot.Y);
+            foreach (FTSeries visibleSeries in Chart.VisibleSeries)
+            {
+                var series = visibleSeries as FTCartesianSeries;
+                var xySeries = visibleSeries as FTXyDataSeries;
+                if (series == null || xySeries == null || series.DataCount == 0)
+                {
+                    continue;
+                }
+
+                object item = series.FindNearestChartPoints(x, y).FirstOrDefault();
+                int index = item == null ? -1 : series.ActualData.IndexOf(item);
+                if (index < 0 || index >= xySeries.YValues.Count)
+                {
+                    continue;
+                }
+
+                List<double> xValues = series.GetXValues();
+                double xValue = series.IsIndexed || xValues == null ? index : xValues[index];
+                double yValue = xySeries.YValues[index];
+                var info = new BriteZoPointInfo
+                {
+                    Series = series,
+                    Index = index,
+                    Data = item,
+                    X = plot.X + series.TransformToVisibleX(xValue, yValue),
+                    Y = plot.Y + series.TransformToVisibleY(xValue, yValue),
+                    XValue = xValue,
+                    Color = series.GetFillColor(index),
+                    Label = FormatLabel(yValue),
+                    LabelStyle = LabelStyle,
+                    MarkerStyle = MarkerStyle,
+                    Visible = true
+                };
+                pointInfos.Add(info);
+            }
+
+            Chart.Delegate?.DidTrackballLabelsGenerate(Chart, pointInfos);
+            isActive = pointInfos.Count > 0;
+            Chart.AdornmentsLayer?.SetNeedsDisplay();
+        }
+
+        /// <summary>
+        /// Takes the trackball off the chart.
+        /// </summary>
+        public void Hide()
+        {
+            isActive = false;
+            pointInfos.Clear();
+            Chart?.AdornmentsLayer?.SetNeedsDisplay();
+        }
+
+        /// <summary>
+        /// The frame of a point's label: its text's size grown by the label margin, to the right of and above
+        /// the point.
+        /// </summary>
+        internal CGRect ContentFrameWithPointInfo(BriteZoPointInfo pointInfo)
+        {
+            if (pointInfo == null)
+            {
+                return CGRect.Empty;
+            }
+
+            UIFont font = LabelStyle.Font ?? UIFont.SystemFontOfSize(11);
+            CGSize size = new NSString(pointInfo.Label ?? string.Empty).GetSizeUsingAttributes(new UIStringAttributes { Font = font });
+            UIEdgeInsets margin = LabelStyle.Margin;
+            nfloat width = size.Width + margin.Left + margin.Right;
+            nfloat height = size.Height + margin.Top + margin.Bottom;
+            return new CGRect((nfloat)pointInfo.X + MarkerStyle.Width, (nfloat)pointInfo.Y - height - MarkerStyle.Height, width, height);
+        }
+
+        /// <summary>
+        /// Draws a point's label (background, border and text) into the current context.
+        /// </summary>
+        internal void DrawRect(CGRect rect, BriteZoPointInfo pointInfo)
+        {
+            CGContext context = UIGraphics.GetCurrentContext();
+            if (context == null || pointInfo == null || !LabelStyle.Visible)
+            {
+                return;
+            }
+
+            CGRect frame = ContentFrameWithPointInfo(pointInfo);
+            context.SetFillColor((LabelStyle.BackgroundColor ?? pointInfo.Color ?? UIColor.Black).CGColor);
+            context.FillRect(frame);
+            if (LabelStyle.BorderColor != null && LabelStyle.BorderWidth > 0)
+            {
+                context.SetStrokeColor(LabelStyle.BorderColor.CGColor);
+                context.SetLineWidth(LabelStyle.BorderWidth);
+                context.AddRect(frame);
+                context.StrokePath();
+            }
+
+            UIEdgeInsets margin = LabelStyle.Margin;
+            UIColor textColor = LabelStyle.Color ?? ChartUtils.ContrastColor(LabelStyle.BackgroundColor ?? pointInfo.Color);
+            new NSString(pointInfo.Label ?? string.Empty).DrawString(new CGPoint(frame.X + margin.Left, frame.Y + margin.Top), new UIStringAttributes { Font = LabelStyle.Font, ForegroundColor = textColor });
+        }
+
+        public override void DrawInContext(CGContext context)
+        {
+            if (!isActive || Chart == null)
+            {
+                return;
+            }
+
+            CGRect plot = Chart.SeriesClipRect;
+            if (ShowLine && LineStyle.Visible)
+            {
+                nfloat lineX = pointInfos.Count > 0 ? (nfloat)pointInfos[0].X : LocationInChart.X;
+                context.SetStrokeColor((LineStyle.LineColor ?? UIColor.Black).CGColor);
+                context.SetLineWidth(LineStyle.LineWidth == null ? 1 : (nfloat)LineStyle.LineWidth.DoubleValue);
+                context.SetLineDash(0, ChartUtils.NSArrayTonfloat(LineStyle.Dashes));
+                context.MoveTo(lineX, plot.Top);
+                context.AddLineToPoint(lineX, plot.Bottom);
+                context.StrokePath();
+                context.SetLineDash(0, null);
+            }
+
+            UIGraphics.PushContext(context);
+            foreach (BriteZoPointInfo info in pointInfos.Where(p => p.Visible))
+            {
+                if (MarkerStyle.Visible)
+                {
+                    var marker = new CGRect((nfloat)info.X - MarkerStyle.Width / 2, (nfloat)info.Y - MarkerStyle.Height / 2, MarkerStyle.Width, MarkerStyle.Height);
+                    info.MarkerRect = marker;
+                    context.SetFillColor((MarkerStyle.Color ?? info.Color ?? UIColor.Black).CGColor);
+                    context.AddEllipseInRect(marker);
+                    context.FillPath();
+                    if (MarkerStyle.BorderColor != null && MarkerStyle.BorderWidth > 0)
+                    {
+                        context.SetStrokeColor(MarkerStyle.BorderColor.CGColor);
+                        context.SetLineWidth(MarkerStyle.BorderWidth);
+                        context.AddEllipseInRect(marker);
+                        context.StrokePath();
+                    }
+                }
+
+                DrawRect(CGRect.Empty, info);
+            }
+
+            UIGraphics.PopContext();
+        }
+
+        private string FormatLabel(double value)
+        {
+            string text = LabelStyle.LabelFormatter?.StringFor(NSNumber.FromDouble(value));
+            return text ?? value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
     }
 }

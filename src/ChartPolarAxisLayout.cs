@@ -38,7 +38,7 @@ namespace BriteZo.iOS
             _verticalAxes = new List<FTAxis>();
             // Matches the layer's backing scale to the screen scale so that axis lines and labels
             // are not drawn blurred on high-density displays.
-            ContentsScale = BriteZo.iOS.ChartUtils.GetContentsScale();
+            ContentsScale = ChartUtils.GetContentsScale();
             // Forces a redraw whenever the layer is resized, because the axis geometry depends on
             // the bounds.
             NeedsDisplayOnBoundsChange = true;
@@ -139,12 +139,12 @@ namespace BriteZo.iOS
 
             // Positions the radial axis so that its bottom edge sits on the polar centre and its
             // horizontal offset comes from the accumulated _left.
-            axis.ArrangeRect = BriteZo.iOS.ChartUtils.ConvertRectangleF(new CGRect(Chart.PolarSeriesCenter.X + _left - desiredSize.Width * 2 + _secondaryAxis.LineStyle.StrokeWidth / 2, Chart.PolarSeriesCenter.Y - desiredSize.Height, desiredSize.Width, desiredSize.Height));
+            axis.ArrangeRect = ChartUtils.ConvertRectangleF(new CGRect(Chart.PolarSeriesCenter.X + _left - desiredSize.Width * 2 + _secondaryAxis.LineStyle.StrokeWidth / 2, Chart.PolarSeriesCenter.Y - desiredSize.Height, desiredSize.Width, desiredSize.Height));
         }
 
         void ArrangeHorizontalAxes(CGSize size)
         {
-            _primaryAxis.ArrangeRect = BriteZo.iOS.ChartUtils.ConvertRectangleF(new CGRect(0, 0, size.Width, size.Height));
+            _primaryAxis.ArrangeRect = ChartUtils.ConvertRectangleF(new CGRect(0, 0, size.Width, size.Height));
         }
 
         internal void MeasureAxis(CGSize availableSize)
@@ -159,12 +159,12 @@ namespace BriteZo.iOS
 
         void MeasureHorizontalAxes(CGSize size)
         {
-            _primaryAxis.ComputeDesiredSize(BriteZo.iOS.ChartUtils.ConvertSizeF(size));
+            _primaryAxis.ComputeDesiredSize(ChartUtils.ConvertSizeF(size));
         }
 
         void MeasureVerticalAxes(CGSize size)
         {
-            _secondaryAxis.ComputeDesiredSize(BriteZo.iOS.ChartUtils.ConvertSizeF(size));
+            _secondaryAxis.ComputeDesiredSize(ChartUtils.ConvertSizeF(size));
             _left += _secondaryAxis.ComputedDesiredSize.Width;
         }
 

@@ -15,7 +15,7 @@ namespace BriteZo.iOS
 		/// radius is set. The graphics state is always restored before returning, on both the
 		/// gradient and the solid path.
 		/// </summary>
-		internal void DrawRoundedRect(CGRect rect, UIColor color, UIColor borderColor, float borderWidth, NSArray dashes, ChartCornerRadius cornerRadius, BriteZoSegment segment)
+		internal void DrawRoundedRect(CGRect rect, UIColor color, UIColor borderColor, float borderWidth, NSArray dashes, ChartCornerRadius cornerRadius, BriteZoSegment segment = null)
 		{
 			Context.SaveState();
 

@@ -1,8 +1,9 @@
-using System;
-
 namespace BriteZo.iOS
 {
-    public class FTPolarSeries
+    /// <summary>
+    /// Polar series: its points joined around the centre of a polar chart.
+    /// </summary>
+    public class FTPolarSeries : FTPolarRadarSeriesBase
     {
     }
 }

@@ -239,24 +239,24 @@ namespace BriteZo.iOS
                 {
                     if (style != null)
                     {
-                        padding += (style.LabelsPosition == AxisElementPosition.Inside ? labelWidth : 0);
+                        padding += (style.LabelsPosition == BriteZoAxisElementPosition.Inside ? labelWidth : 0);
                         // With Inside labels, the line start moves by the label width so the line
                         // does not run under the label.
-                        this.XPosition1 = this.XPosition1 + (style.LabelsPosition == AxisElementPosition.Inside ? labelWidth : 0);
+                        this.XPosition1 = this.XPosition1 + (style.LabelsPosition == BriteZoAxisElementPosition.Inside ? labelWidth : 0);
                     }
                 }
                 else
                 {
                     if (style != null)
                     {
-                        padding -= (style.LabelsPosition == AxisElementPosition.Inside ? labelWidth : 0);
-                        this.XPosition1 = this.XPosition1 - (style.LabelsPosition == AxisElementPosition.Inside ? labelWidth : 0);
+                        padding -= (style.LabelsPosition == BriteZoAxisElementPosition.Inside ? labelWidth : 0);
+                        this.XPosition1 = this.XPosition1 - (style.LabelsPosition == BriteZoAxisElementPosition.Inside ? labelWidth : 0);
                     }
                     if (yAxis.LabelStyle != null)
                     {
                         // On the opposed side, inside y-axis labels also take room, so the label
                         // moves further left by their desired width.
-                        padding -= yAxis.LabelStyle.LabelsPosition == AxisElementPosition.Inside ? yAxis.AxisLabelsRenderer.GetDesiredSize().Width : 0;
+                        padding -= yAxis.LabelStyle.LabelsPosition == BriteZoAxisElementPosition.Inside ? yAxis.AxisLabelsRenderer.GetDesiredSize().Width : 0;
                     }
                 }
 

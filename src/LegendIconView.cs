@@ -44,14 +44,14 @@ namespace BriteZo.iOS
 
             // A trendline takes precedence over the series: when Trendline is set, its icon
             // setting and its type decide the shape, and Series is not read in this branch.
-            LegendIcon icon = Trendline != null ? Trendline.LegendIcon : Series.LegendIcon;
+            BriteZoLegendIcon icon = Trendline != null ? Trendline.LegendIcon : Series.LegendIcon;
 
             // An icon value not listed here draws nothing, which leaves the layer blank.
             switch (icon)
             {
                 // SeriesType draws a symbol that imitates the series or trendline itself; if both
                 // are null nothing is drawn.
-                case LegendIcon.SeriesType:
+                case BriteZoLegendIcon.SeriesType:
 
                     if (Trendline != null)
                     {
@@ -63,37 +63,37 @@ namespace BriteZo.iOS
                     }
 
                     break;
-                case LegendIcon.Rectangle:
+                case BriteZoLegendIcon.Rectangle:
                     drawingContext.DrawRectangle(rect, this.IconFillColor, this.IconBorderColor, this.IconBorderWidth);
                     break;
-                case LegendIcon.HorizontalLine:
+                case BriteZoLegendIcon.HorizontalLine:
                     drawingContext.DrawHorizontalLine(rect, this.IconFillColor, this.IconBorderColor, this.IconBorderWidth);
                     break;
-                case LegendIcon.Circle:
+                case BriteZoLegendIcon.Circle:
                     drawingContext.DrawCircle(rect, this.IconFillColor, this.IconBorderColor, this.IconBorderWidth);
                     break;
-                case LegendIcon.Diamond:
+                case BriteZoLegendIcon.Diamond:
                     drawingContext.DrawDiamond(rect, this.IconFillColor, this.IconBorderColor, this.IconBorderWidth);
                     break;
-                case LegendIcon.Pentagon:
+                case BriteZoLegendIcon.Pentagon:
                     drawingContext.DrawPentagon(rect, this.IconFillColor, this.IconBorderColor, this.IconBorderWidth);
                     break;
-                case LegendIcon.Triangle:
+                case BriteZoLegendIcon.Triangle:
                     drawingContext.DrawTriangle(rect, this.IconFillColor, this.IconBorderColor, this.IconBorderWidth);
                     break;
-                case LegendIcon.InvertedTriangle:
+                case BriteZoLegendIcon.InvertedTriangle:
                     drawingContext.DrawInvertedTriangle(rect, this.IconFillColor, this.IconBorderColor, this.IconBorderWidth);
                     break;
-                case LegendIcon.Cross:
+                case BriteZoLegendIcon.Cross:
                     drawingContext.DrawCross(rect, this.IconFillColor, this.IconBorderColor, this.IconBorderWidth);
                     break;
-                case LegendIcon.Plus:
+                case BriteZoLegendIcon.Plus:
                     drawingContext.DrawPlus(rect, this.IconFillColor, this.IconBorderColor, this.IconBorderWidth);
                     break;
-                case LegendIcon.VerticalLine:
+                case BriteZoLegendIcon.VerticalLine:
                     drawingContext.DrawVerticalLine(rect, this.IconFillColor, this.IconBorderColor, this.IconBorderWidth);
                     break;
-                case LegendIcon.Hexagon:
+                case BriteZoLegendIcon.Hexagon:
                     drawingContext.DrawHexagon(rect, this.IconFillColor, this.IconBorderColor, this.IconBorderWidth);
                     break;
             }
@@ -137,10 +137,8 @@ namespace BriteZo.iOS
                 case FTColumnSeries:
                 case FTRangeColumnSeries:
                 case FTStackingColumnSeries:
-                case FTStackingColumn100Series:
                 case FTBarSeries:
                 case FTStackingBarSeries:
-                case FTStackingBar100Series:
                 case FTHistogramSeries:
                 case WaterfallSeries:
                     drawingContext.DrawRectangle(rect, this.IconFillColor, this.IconBorderColor, this.IconBorderWidth);
@@ -185,7 +183,6 @@ namespace BriteZo.iOS
                     break;
                 case FTAreaSeries:
                 case FTStackingAreaSeries:
-                case FTStackingArea100Series:
                     drawingContext.DrawArea(rect, this.IconFillColor, this.IconBorderColor, this.IconBorderWidth);
                     break;
                 case FTDoughnutSeries:
@@ -249,11 +246,11 @@ namespace BriteZo.iOS
                 case FTFunnelSeries:
                     drawingContext.DrawInvertedTriangle(rect, this.IconFillColor, this.IconBorderColor, this.IconBorderWidth);
                     break;
-                case FTPolarSeries:
-                    drawingContext.DrawPolar(rect, this.IconFillColor, this.IconBorderColor, this.IconBorderWidth);
-                    break;
                 case FTRadarSeries:
                     drawingContext.DrawRadar(rect, this.IconFillColor, this.IconBorderColor, this.IconBorderWidth);
+                    break;
+                case FTPolarSeries:
+                    drawingContext.DrawPolar(rect, this.IconFillColor, this.IconBorderColor, this.IconBorderWidth);
                     break;
             }
         }

@@ -116,7 +116,7 @@ namespace BriteZo.iOS
             yAxis = this.GetYAxis();
             // In Data units the values are mapped to screen points through the axes. In any other
             // unit they are used directly as positions.
-            if (this.CoordinateUnit == AnnotationCoordinateUnit.Data)
+            if (this.CoordinateUnit == ChartCoordinateUnit.Axis)
             {
                 if (xAxis == null || yAxis == null)
                 {

@@ -80,7 +80,7 @@ namespace CoreAnimation
             }
         }
 
-        internal CALayer SuperLayer { get; private set; }
+        public CALayer SuperLayer { get; private set; }
 
         /// <summary>
         /// The sublayers back to front, or null when there are none.

@@ -60,6 +60,8 @@ namespace CoreGraphics
     public enum CGGradientDrawingOptions
     {
         None = 0,
+        DrawsBeforeStartLocation = 1,
+        DrawsAfterEndLocation = 2,
     }
 
     public enum CGLineCap

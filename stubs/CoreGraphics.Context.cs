@@ -13,7 +13,7 @@ namespace CoreGraphics
     {
         /// <summary>
         /// "FillPath", "StrokePath", "FillStrokePath", "FillRect", "Clip", "ClipToRect",
-        /// "RadialGradient", "Text", "SaveState", "RestoreState" or "ConcatCTM".
+        /// "RadialGradient", "LinearGradient", "Text", "SaveState", "RestoreState" or "ConcatCTM".
         /// </summary>
         public string Kind;
 
@@ -232,6 +232,11 @@ namespace CoreGraphics
             ConcatCTM(CGAffineTransform.MakeTranslation(tx, ty));
         }
 
+        public void RotateCTM(nfloat angle)
+        {
+            ConcatCTM(CGAffineTransform.MakeRotation(angle));
+        }
+
         public void BeginPath()
         {
             path.Clear();
@@ -350,6 +355,14 @@ namespace CoreGraphics
             command.Points = new[] { start, end };
             command.Radii = new[] { startRadius, endRadius };
             command.Rect = DeviceRect(new CGRect(endCenter.X - endRadius, endCenter.Y - endRadius, endRadius * 2, endRadius * 2));
+        }
+
+        public void DrawLinearGradient(CGGradient gradient, CGPoint startPoint, CGPoint endPoint, CGGradientDrawingOptions options)
+        {
+            DrawCommand command = Record("LinearGradient");
+            command.Gradient = gradient;
+            command.Points = new[] { state.Ctm.TransformPoint(startPoint), state.Ctm.TransformPoint(endPoint) };
+            command.Rect = state.Clip;
         }
 
         /// <summary>

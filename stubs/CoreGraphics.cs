@@ -279,6 +279,11 @@ namespace CoreGraphics
             return point.X >= GetMinX() && point.X < GetMaxX() && point.Y >= GetMinY() && point.Y < GetMaxY();
         }
 
+        public bool Contains(nfloat x, nfloat y)
+        {
+            return Contains(new CGPoint(x, y));
+        }
+
         public bool Contains(CGRect rect)
         {
             return rect.GetMinX() >= GetMinX() && rect.GetMaxX() <= GetMaxX() && rect.GetMinY() >= GetMinY() && rect.GetMaxY() <= GetMaxY();
@@ -342,6 +347,16 @@ namespace CoreGraphics
         public static implicit operator CGRect(RectangleF rect)
         {
             return new CGRect(rect.X, rect.Y, rect.Width, rect.Height);
+        }
+
+        public static implicit operator CGRect(Rectangle rect)
+        {
+            return new CGRect(rect.X, rect.Y, rect.Width, rect.Height);
+        }
+
+        public static explicit operator Rectangle(CGRect rect)
+        {
+            return new Rectangle((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
         }
 
         public static explicit operator RectangleF(CGRect rect)

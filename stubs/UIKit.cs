@@ -878,6 +878,24 @@ namespace UIKit
         }
     }
 
+    /// <summary>
+    /// A path in view coordinates (y down): clockwise arcs run with growing angles, as they look on screen.
+    /// </summary>
+    public class UIBezierPath : NSObject
+    {
+        public CGPath CGPath { get; } = new CGPath();
+
+        public static UIBezierPath Create() => new UIBezierPath();
+
+        public void MoveTo(CGPoint point) => CGPath.MoveToPoint(point);
+
+        public void AddLineTo(CGPoint point) => CGPath.AddLineToPoint(point);
+
+        public void AddArc(CGPoint center, nfloat radius, nfloat startAngle, nfloat endAngle, bool clockwise) => CGPath.AddArc(center.X, center.Y, radius, startAngle, endAngle, !clockwise);
+
+        public void ClosePath() => CGPath.CloseSubpath();
+    }
+
     public enum UITextAlignment : long
     {
         Left = 0,
