@@ -30,6 +30,7 @@ namespace BriteZo.iOS.Example
             var chart = new global::BriteZo.iOS.BriteZo { Frame = new CGRect(0, 0, 400, 300) };
             chart.Title.Text = "Sales";
             chart.Legend.Visible = true;
+            chart.Legend.ToggleSeriesVisibility = true;
             chart.PrimaryAxis = new FTCategoryAxis();
             chart.SecondaryAxis = new FTNumericalAxis();
             var column = new FTColumnSeries { ItemsSource = sales, XBindingPath = "Month", YBindingPath = "Amount", Label = "Column" };

@@ -5,21 +5,19 @@ using UIKit;
 namespace BriteZo.iOS
 {
     /// <summary>
-    /// Colour helpers. The empty colour is one shared instance that stands for "not set", so a property that
-    /// holds it falls back to the palette or the series' colour.
+    /// Colour helpers. The empty colour is null: it stands for "not set", so a property that holds it falls
+    /// back to the palette or the series' colour (the callers test it with IsEmpty or against null).
     /// </summary>
     internal static class ChartColor
     {
-        static readonly UIColor EmptyColor = new UIColor(0, 0, 0, 0);
-
         internal static UIColor CreateEmtpy()
         {
-            return EmptyColor;
+            return null;
         }
 
         internal static bool IsEmpty(UIColor color)
         {
-            return color == null || ReferenceEquals(color, EmptyColor);
+            return color == null;
         }
 
         internal static UIColor CreateTransparent()
@@ -78,7 +76,7 @@ namespace BriteZo.iOS
         {
             if (gradientColor == null || gradientColor.GradientStops.Count == 0)
             {
-                return EmptyColor;
+                return null;
             }
 
             return gradientColor.GradientStops[0].Color;

@@ -3,6 +3,7 @@
 // layout lines items up in rows (or columns) from the sizes, insets and spacings its delegate answers.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CoreGraphics;
 using Foundation;
 using nfloat = System.Runtime.InteropServices.NFloat;
@@ -224,6 +225,8 @@ namespace UIKit
 
         UICollectionViewLayout layout;
 
+        bool needsReload = true;
+
         public UICollectionView(CGRect frame, UICollectionViewLayout layout)
             : base(frame)
         {
@@ -298,12 +301,20 @@ namespace UIKit
                 }
 
                 UICollectionViewCell old = visibleCells[at];
-                old.RemoveFromSuperview();
                 Enqueue(old);
                 UICollectionViewCell cell = DataSource.GetCell(this, path);
+                if (cell != old)
+                {
+                    old.RemoveFromSuperview();
+                }
+
                 cell.Frame = old.Frame;
                 cell.IndexPath = path;
-                AddSubview(cell);
+                if (cell.Superview != this)
+                {
+                    AddSubview(cell);
+                }
+
                 visibleCells[at] = cell;
                 cell.LayoutSubviews();
             }
@@ -325,32 +336,34 @@ namespace UIKit
         }
 
         /// <summary>
-        /// Drops the cells on show into the reuse queues and lays the view out again on the next pass.
+        /// Hands the cells on show to the reuse queues and asks the data source again on the next layout pass;
+        /// the cells stay in the view until then, as on the device.
         /// </summary>
         public void ReloadData()
         {
             foreach (UICollectionViewCell cell in visibleCells)
             {
-                cell.RemoveFromSuperview();
                 Enqueue(cell);
             }
 
             visibleCells.Clear();
+            needsReload = true;
             SetNeedsLayout();
         }
 
         /// <summary>
         /// Fills the view with a cell per item the data source counts, at the frames of the layout, the first
-        /// time and after each ReloadData.
+        /// time and after each ReloadData; cells left in the reuse queues then leave the view.
         /// </summary>
         public override void LayoutSubviews()
         {
             base.LayoutSubviews();
-            if (DataSource == null || layout == null || visibleCells.Count > 0)
+            if (DataSource == null || layout == null || !needsReload)
             {
                 return;
             }
 
+            needsReload = false;
             foreach (UICollectionViewLayoutAttributes attributes in layout.LayoutAttributesForElementsInRect(Bounds))
             {
                 UICollectionViewCell cell = DataSource.GetCell(this, attributes.IndexPath);
@@ -361,9 +374,26 @@ namespace UIKit
 
                 cell.Frame = attributes.Frame;
                 cell.IndexPath = attributes.IndexPath;
-                AddSubview(cell);
+                if (cell.Superview != this)
+                {
+                    AddSubview(cell);
+                }
+
                 visibleCells.Add(cell);
                 cell.LayoutSubviews();
+            }
+
+            foreach (Queue<UICollectionViewCell> queue in reusable.Values)
+            {
+                foreach (UICollectionViewCell unused in queue.Where(c => c.Superview == this).ToList())
+                {
+                    unused.RemoveFromSuperview();
+                }
+            }
+
+            foreach (string key in reusable.Keys.ToList())
+            {
+                reusable[key] = new Queue<UICollectionViewCell>(reusable[key].Where(c => c.Superview == null && c.Handle != IntPtr.Zero));
             }
         }
     }
