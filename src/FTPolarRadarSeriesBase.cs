@@ -4,13 +4,15 @@ using Foundation;
 namespace BriteZo.iOS
 {
     /// <summary>
-    /// Base of the polar and radar series: each point is placed by its X as an angle around the chart's
-    /// centre and its Y as a distance from it, and neighbouring points are joined by straight lines, the
-    /// last back to the first when IsClosed is set.
+    /// Base of the polar and radar series: each point is placed by its X (through the chart's primary axis)
+    /// as an angle around the chart's centre and its Y (through the secondary axis) as a distance from it,
+    /// and neighbouring points are joined by straight lines, the last back to the first when IsClosed is set.
     /// </summary>
-    public abstract class FTPolarRadarSeriesBase : FTXyDataSeries
+    public abstract class FTPolarRadarSeriesBase : FTSeries
     {
         NSArray dashes;
+
+        string yBindingPath;
 
         bool isClosed = true;
 
@@ -29,6 +31,31 @@ namespace BriteZo.iOS
                 InvalidateRender();
             }
         }
+
+        public string YBindingPath
+        {
+            get
+            {
+                return yBindingPath;
+            }
+            set
+            {
+                if (yBindingPath == value)
+                {
+                    return;
+                }
+
+                yBindingPath = value;
+                UpdateIsLoadingProperties();
+                OnBindingPathChanged();
+            }
+        }
+
+        public override FTAxis ActualXAxis => Chart?.PrimaryAxis;
+
+        public override FTAxis ActualYAxis => Chart?.SecondaryAxis;
+
+        internal IList<double> YValues { get; } = new List<double>();
 
         public bool IsClosed
         {
@@ -62,6 +89,31 @@ namespace BriteZo.iOS
                 segment.SetData(new[] { xValues[i], YValues[i], xValues[next], YValues[next] });
                 Segments.Add(segment);
             }
+        }
+
+        internal override void UpdateRange()
+        {
+            VisibleXRange = XRange;
+            VisibleYRange = YRange;
+        }
+
+        internal override void OnDataSourceChanged(object oldValue, object newValue)
+        {
+            YValues.Clear();
+            GeneratePoints(new[] { YBindingPath }, YValues);
+            base.OnDataSourceChanged(oldValue, newValue);
+        }
+
+        internal override void GenerateDataPoints()
+        {
+            GeneratePoints(new[] { YBindingPath }, YValues);
+        }
+
+        protected override void OnBindingPathChanged()
+        {
+            ResetData();
+            GeneratePoints(new[] { YBindingPath }, YValues);
+            base.OnBindingPathChanged();
         }
 
         protected override BriteZoSegment CreateSegment()

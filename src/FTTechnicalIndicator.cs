@@ -6,65 +6,17 @@ using UIKit;
 namespace BriteZo.iOS
 {
     /// <summary>
-    /// Base of the technical indicators. An indicator reads the open, high, low and close values of its
-    /// items through the Open, High, Low and Close binding paths, computes its points from them in
+    /// Base of the technical indicators: a financial series that reads the open, high, low and close values
+    /// of its items through the Open, High, Low and Close binding paths, computes its points from them in
     /// GeneratePoints (XPoints against YPoints, and more lines in the derived indicators), and draws them
     /// on its own axes, or on those of the financial series it is registered to, or on the chart's.
     /// </summary>
-    public abstract class FTTechnicalIndicator : FTCartesianSeries
+    public abstract class FTTechnicalIndicator : FTFinancialSeries
     {
-        string open;
-
-        string high;
-
-        string low;
-
-        string close;
-
-        protected FTTechnicalIndicator()
-        {
-            OpenValues = new List<double>();
-            HighValues = new List<double>();
-            LowValues = new List<double>();
-            CloseValues = new List<double>();
-        }
-
-        public string Open
-        {
-            get { return open; }
-            set { SetPath(ref open, value); }
-        }
-
-        public string High
-        {
-            get { return high; }
-            set { SetPath(ref high, value); }
-        }
-
-        public string Low
-        {
-            get { return low; }
-            set { SetPath(ref low, value); }
-        }
-
-        public string Close
-        {
-            get { return close; }
-            set { SetPath(ref close, value); }
-        }
-
         /// <summary>
         /// Gets or sets the colour of the indicator's line.
         /// </summary>
         public UIColor SignalLineColor { get; set; } = UIColor.FromRGB(0, 0, 255);
-
-        internal IList<double> OpenValues { get; set; }
-
-        internal IList<double> HighValues { get; set; }
-
-        internal IList<double> LowValues { get; set; }
-
-        internal IList<double> CloseValues { get; set; }
 
         internal List<double> XPoints { get; set; }
 
@@ -79,8 +31,6 @@ namespace BriteZo.iOS
         /// The financial series of the same items, on whose axes the indicator draws.
         /// </summary>
         internal FTFinancialSeries RegisteredSeries { get; set; }
-
-        internal override bool IsMultipleYPathRequired => true;
 
         internal new bool IsTransposed()
         {
@@ -254,22 +204,15 @@ namespace BriteZo.iOS
             base.OnDataSourceChanged(oldValue, newValue);
         }
 
+        protected override void OnBindingPathChanged()
+        {
+            PointsGenerated = false;
+            base.OnBindingPathChanged();
+        }
+
         internal override void GenerateDataPoints()
         {
             GeneratePoints(PricePaths(), PriceLists());
-        }
-
-        void SetPath(ref string path, string value)
-        {
-            if (path == value)
-            {
-                return;
-            }
-
-            path = value;
-            PointsGenerated = false;
-            UpdateIsLoadingProperties();
-            OnBindingPathChanged();
         }
     }
 }
