@@ -1,8 +1,19 @@
-using System;
+using CoreGraphics;
+using Foundation;
 
 namespace BriteZo.iOS
 {
-    public class BriteZoSelectionZoomInfo
+    /// <summary>
+    /// Represents the selection zoom notify info class.
+    /// </summary>
+    public class BriteZoSelectionZoomInfo : NSObject
     {
+        #region Properties
+
+        public BriteZoZoomPanState State { get; internal set; }
+
+        public CGRect SelectedRect { get; internal set; }
+
+        #endregion Properties
     }
 }

@@ -1,8 +1,26 @@
-using System;
+using Foundation;
 
 namespace BriteZo.iOS
 {
-    public class BriteZoZoomInfo
+    /// <summary>
+    /// Represents the zoom notify info class.
+    /// </summary>
+    public class BriteZoZoomInfo : NSObject
     {
+        #region Properties
+
+        public BriteZoZoomPanState State { get; internal set; }
+
+        public FTAxis Axis { get; internal set; }
+
+        public double CurrentZoomFactor { get; internal set; }
+
+        public double CurrentZoomPosition { get; internal set; }
+
+        public double PreviousZoomFactor { get; internal set; }
+
+        public double PreviousZoomPosition { get; internal set; }
+
+        #endregion Properties
     }
 }

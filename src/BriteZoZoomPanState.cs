@@ -1,8 +1,12 @@
-using System;
-
 namespace BriteZo.iOS
 {
+    /// <summary>
+    /// The stage of a zoom or pan gesture that a delegate is told about.
+    /// </summary>
     public enum BriteZoZoomPanState
     {
+        Start,
+        Progress,
+        End
     }
 }

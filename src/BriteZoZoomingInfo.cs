@@ -1,8 +1,14 @@
-using System;
-
 namespace BriteZo.iOS
 {
-    public class BriteZoZoomingInfo
+    /// <summary>
+    /// Represents the zooming notify info class, which can cancel the zoom.
+    /// </summary>
+    public class BriteZoZoomingInfo : BriteZoZoomInfo
     {
+        #region Properties
+
+        public bool Cancel { get; set; }
+
+        #endregion Properties
     }
 }
