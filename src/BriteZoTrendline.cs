@@ -152,6 +152,7 @@ namespace BriteZo.iOS
                 double x1 = start + (end - start) * i / steps;
                 double x2 = start + (end - start) * (i + 1) / steps;
                 var segment = new FTLineSegment { Series = series, Trendline = this, Color = LineColor, StrokeColor = LineColor, StrokeWidth = LineWidth };
+                segment.Paint = new ChartSegmentPaint(segment);
                 segment.SetData(new[] { x1, GetValue(x1), x2, GetValue(x2) });
                 Segments.Add(segment);
             }

@@ -11,6 +11,11 @@ namespace BriteZo.iOS
     {
         internal override bool IsSideBySide => true;
 
+        internal override double GetActualWidth()
+        {
+            return 0.8;
+        }
+
         /// <summary>
         /// Gives each point a segment from { slot start, middle, slot end, open, high, low, close, 0, x }; a
         /// point whose close is above its open is bull. Bear candles are filled, and bull ones too when the

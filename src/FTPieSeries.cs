@@ -30,6 +30,7 @@ namespace BriteZo.iOS
                 double sweep = double.IsNaN(value) || sum == 0 ? 0 : Math.Abs(value) / sum * total;
                 BriteZoSegment segment = i < Segments.Count ? Segments[i] : CreateSegment();
                 segment.Series = this;
+                segment.Chart = Chart;
                 segment.SetData((float)start, (float)sweep, (float)value);
                 if (segment is FTPieSegment pieSegment)
                 {

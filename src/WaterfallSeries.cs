@@ -111,6 +111,11 @@ namespace BriteZo.iOS
 
         internal override bool IsSideBySide => true;
 
+        internal override double GetActualWidth()
+        {
+            return 0.8;
+        }
+
         internal static string GetLocalizedWaterfallLegendLabel(string label)
         {
             return label;
