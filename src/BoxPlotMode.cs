@@ -5,6 +5,7 @@ namespace BriteZo.iOS
     public enum BoxPlotMode
     {
         Exclusive,
-        Inclusive
+        Inclusive,
+        Normal
     }
 }

@@ -36,7 +36,7 @@ namespace BriteZo.iOS
             set
             {
                 type = value;
-                Invalidate();
+                Refit();
             }
         }
 
@@ -49,7 +49,7 @@ namespace BriteZo.iOS
             set
             {
                 polynomialOrder = Math.Max(1, value);
-                Invalidate();
+                Refit();
             }
         }
 
@@ -119,7 +119,15 @@ namespace BriteZo.iOS
             Segments.Clear();
         }
 
+        /// <summary>
+        /// Lays the segments out again on the series' axes.
+        /// </summary>
         internal void Invalidate()
+        {
+            Segments.ForEach(segment => segment.OnLayout());
+        }
+
+        private void Refit()
         {
             Series?.Chart?.ScheduleUpdateArea();
         }

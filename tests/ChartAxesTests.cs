@@ -6,6 +6,10 @@ using Foundation;
 using UIKit;
 using Xunit;
 
+// UIKit runs on one thread: the host stand-in and the chart keep per-thread UI state (the current graphics
+// context, the run loop) in statics, so the tests run one at a time as on the device.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace BriteZo.iOS.Tests
 {
     public class ChartAxesTests

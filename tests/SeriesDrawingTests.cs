@@ -1,0 +1,303 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using BriteZo.iOS;
+using CoreGraphics;
+using UIKit;
+using Xunit;
+
+namespace BriteZo.iOS.Tests
+{
+    public class SeriesDrawingTests
+    {
+        public class Item
+        {
+            public double X { get; set; }
+            public double Y { get; set; }
+            public double High { get; set; }
+            public double Low { get; set; }
+            public double Open { get; set; }
+            public double Close { get; set; }
+            public double Size { get; set; }
+            public bool Sum { get; set; }
+            public List<double> Values { get; set; }
+        }
+
+        private static List<Item> Items(params double[] ys)
+        {
+            return ys.Select((y, i) => new Item
+            {
+                X = i + 1, Y = y, High = y + 2, Low = y - 2, Open = y - 1, Close = y + 1, Size = i + 1,
+                Values = new List<double> { y - 2, y - 1, y, y + 1, y + 3 },
+            }).ToList();
+        }
+
+        private static global::BriteZo.iOS.BriteZo Chart(params FTSeries[] series)
+        {
+            var chart = new global::BriteZo.iOS.BriteZo { Frame = new CGRect(0, 0, 400, 300) };
+            chart.PrimaryAxis = new FTNumericalAxis();
+            chart.SecondaryAxis = new FTNumericalAxis();
+            foreach (var s in series)
+            {
+                s.Color = UIColor.Red;
+                chart.Series.Add(s);
+            }
+
+            return chart;
+        }
+
+        private static bool IsRed(CGColor color)
+        {
+            return color != null && (double)color.Components[0] == 1 && (double)color.Components[1] == 0 && (double)color.Components[2] == 0 && (double)color.Alpha > 0;
+        }
+
+        private static List<DrawCommand> RedDrawing(CGContext context)
+        {
+            return context.Commands.Where(c => c.Points.Length > 0 && (
+                (c.Kind.StartsWith("Fill") && IsRed(c.FillColor)) ||
+                (c.Kind.Contains("Stroke") && IsRed(c.StrokeColor)))).ToList();
+        }
+
+        private static double Px(global::BriteZo.iOS.BriteZo chart, double x)
+        {
+            return chart.ValueToPoint(chart.PrimaryAxis, x);
+        }
+
+        private static double Py(global::BriteZo.iOS.BriteZo chart, double y)
+        {
+            return chart.ValueToPoint(chart.SecondaryAxis, y);
+        }
+
+        [Theory]
+        [InlineData(typeof(FTLineSeries), typeof(FTFastLineSeries), typeof(FTSplineSeries), typeof(FTStepLineSeries))]
+        [InlineData(typeof(FTAreaSeries), typeof(FTSplineAreaSeries), typeof(FTStepAreaSeries), typeof(FTRangeAreaSeries), typeof(FTSplineRangeAreaSeries))]
+        [InlineData(typeof(FTColumnSeries), typeof(FTBarSeries), typeof(FTRangeColumnSeries), typeof(FTHistogramSeries))]
+        [InlineData(typeof(FTScatterSeries), typeof(FTFastScatterSeries), typeof(FTBubbleSeries))]
+        [InlineData(typeof(FTCandleSeries), typeof(FTOHLCSeries))]
+        [InlineData(typeof(FTBoxAndWhiskerSeries))]
+        [InlineData(typeof(FTErrorBarSeries))]
+        [InlineData(typeof(WaterfallSeries))]
+        [InlineData(typeof(FTStackingLineSeries), typeof(FTStackingAreaSeries), typeof(FTStackingColumnSeries), typeof(FTStackingBarSeries),
+            typeof(FTStackingLine100Series), typeof(FTStackingArea100Series), typeof(FTStackingColumn100Series), typeof(FTStackingBar100Series))]
+        [InlineData(typeof(FTPieSeries), typeof(FTDoughnutSeries))]
+        [InlineData(typeof(FTPyramidSeries), typeof(FTFunnelSeries))]
+        [InlineData(typeof(FTPolarSeries), typeof(FTRadarSeries))]
+        public void FamilyDrawsItsSegmentsInsideThePlotArea(params Type[] types)
+        {
+            foreach (var type in types)
+            {
+                var series = (FTSeries)Activator.CreateInstance(type);
+                series.ItemsSource = Items(3, 5, 4, 6);
+                series.XBindingPath = "X";
+                switch (series)
+                {
+                    case FTRangeSeries range: range.High = "High"; range.Low = "Low"; break;
+                    case FTFinancialSeries financial: financial.Open = "Open"; financial.High = "High"; financial.Low = "Low"; financial.Close = "Close"; break;
+                    case FTBoxAndWhiskerSeries box: box.YBindingPath = "Values"; break;
+                    case FTBubbleSeries bubble: bubble.YBindingPath = "Y"; bubble.Size = "Size"; break;
+                    case FTErrorBarSeries error:
+                        error.YBindingPath = "Y";
+                        error.VerticalErrorValue = 1;
+                        error.VerticalLineStyle.LineColor = UIColor.Red;
+                        break;
+                    case FTXyDataSeries xy: xy.YBindingPath = "Y"; break;
+                    case FTPolarRadarSeriesBase polar: polar.YBindingPath = "Y"; break;
+                    case FTAccumulationSeries accumulation: accumulation.YBindingPath = "Y"; break;
+                }
+
+                var chart = Chart(series);
+                var drawing = RedDrawing(UIHost.Render(chart));
+
+                RectangleF plot = chart.ActualSeriesClipRect;
+                plot.Inflate(1, 1);
+                Assert.True(series.Segments.Count > 0, type.Name + " has no segments");
+                Assert.True(drawing.Count > 0, type.Name + " drew nothing");
+                Assert.All(drawing, c => Assert.True(plot.Contains((float)c.Rect.GetMidX(), (float)c.Rect.GetMidY()), type.Name + " drew outside the plot at " + c.Rect));
+                Assert.All(drawing.Where(c => c.Kind.StartsWith("Fill")), c => Assert.True(c.Rect.Width > 0 && c.Rect.Height > 0, type.Name + " filled an empty shape at " + c.Rect));
+            }
+        }
+
+        [Fact]
+        public void ColumnsFromZeroAreAsHighAsTheirValues()
+        {
+            var series = new FTColumnSeries { ItemsSource = Items(2, 4, 8), XBindingPath = "X", YBindingPath = "Y" };
+            var chart = Chart(series);
+
+            var columns = RedDrawing(UIHost.Render(chart)).Where(c => c.Kind == "FillPath").OrderBy(c => c.Rect.X).Select(c => c.Rect).ToList();
+
+            Assert.Equal(3, columns.Count);
+            Assert.All(columns, r => Assert.Equal(Py(chart, 0), (double)r.Bottom, 1));
+            Assert.Equal(2, (double)(columns[1].Height / columns[0].Height), 2);
+            Assert.Equal(4, (double)(columns[2].Height / columns[0].Height), 2);
+        }
+
+        [Fact]
+        public void PieSlicesSweepTheirShareOfTheCircle()
+        {
+            var series = new FTPieSeries { ItemsSource = Items(1, 3), XBindingPath = "X", YBindingPath = "Y" };
+            var chart = Chart(series);
+
+            var slices = RedDrawing(UIHost.Render(chart)).Where(c => c.Kind == "FillPath").ToList();
+
+            var segments = series.Segments.Cast<FTPieSegment>().ToList();
+            Assert.Equal(new[] { 0d, 90d }, segments.Select(s => s.StartAngle));
+            Assert.Equal(new[] { 90d, 270d }, segments.Select(s => s.EndAngle));
+            Assert.Equal(2, slices.Count);
+            Assert.Equal(new[] { 0d, 90d }, RimAngles(slices[0]));
+            Assert.Equal(new[] { 90d, 0d }, RimAngles(slices[1]));
+        }
+
+        private static double[] RimAngles(DrawCommand slice)
+        {
+            CGPoint centre = slice.Points[0];
+            return new[] { slice.Points[1], slice.Points.Last() }
+                .Select(p => (Math.Round(Math.Atan2((double)(p.Y - centre.Y), (double)(p.X - centre.X)) * 180 / Math.PI) + 360) % 360)
+                .ToArray();
+        }
+
+        [Fact]
+        public void StackingSeriesStackOnTheSumsOfTheSeriesBelowAndNegativesApart()
+        {
+            var first = new FTStackingColumnSeries { ItemsSource = Items(1, 2, 3), XBindingPath = "X", YBindingPath = "Y" };
+            var second = new FTStackingColumnSeries { ItemsSource = Items(3, 4, -2), XBindingPath = "X", YBindingPath = "Y" };
+            var otherKind = new FTStackingLineSeries { ItemsSource = Items(10, 10, 10), XBindingPath = "X", YBindingPath = "Y" };
+
+            UIHost.Render(Chart(first, second, otherKind));
+
+            Assert.Equal(new[] { 0d, 0, 0 }, first.BottomValues);
+            Assert.Equal(new[] { 1d, 2, 3 }, first.TopValues);
+            Assert.Equal(new[] { 1d, 2, 0 }, second.BottomValues);
+            Assert.Equal(new[] { 4d, 6, -2 }, second.TopValues);
+            Assert.Equal(new[] { 0d, 0, 0 }, otherKind.BottomValues);
+        }
+
+        [Fact]
+        public void HundredPercentStackingReachesHundred()
+        {
+            var first = new FTStackingArea100Series { ItemsSource = Items(1, 3), XBindingPath = "X", YBindingPath = "Y" };
+            var second = new FTStackingArea100Series { ItemsSource = Items(3, 1), XBindingPath = "X", YBindingPath = "Y" };
+
+            UIHost.Render(Chart(first, second));
+
+            Assert.Equal(new[] { 25d, 75 }, first.TopValues);
+            Assert.Equal(new[] { 25d, 75 }, second.BottomValues);
+            Assert.Equal(new[] { 100d, 100 }, second.TopValues);
+        }
+
+        [Theory]
+        [InlineData(true, 3)]
+        [InlineData(false, 10)]
+        public void WaterfallStepsFromTheRunningSum(bool allowAutoSum, double summaryTop)
+        {
+            var items = Items(5, -2, 10, 4);
+            items[2].Sum = true;
+            var series = new WaterfallSeries { ItemsSource = items, XBindingPath = "X", YBindingPath = "Y", SummaryBindingPath = "Sum", AllowAutoSum = allowAutoSum };
+
+            UIHost.Render(Chart(series));
+
+            var steps = series.Segments.Cast<WaterfallSegment>().Select(s => (s.Bottom, s.Top)).ToList();
+            Assert.Equal(new[] { (0d, 5d), (5d, 3d), (0d, summaryTop), (summaryTop, summaryTop + 4) }, steps);
+        }
+
+        [Theory]
+        [InlineData(BoxPlotMode.Exclusive, 2.25, 6.75)]
+        [InlineData(BoxPlotMode.Inclusive, 2.75, 6.25)]
+        [InlineData(BoxPlotMode.Normal, 2.5, 6.5)]
+        public void BoxAndWhiskerShowsTheQuartilesOfItsModeAndTheMedian(BoxPlotMode mode, double lower, double upper)
+        {
+            var items = Items(0);
+            items[0].Values = new List<double> { 5, 1, 8, 3, 7, 2, 6, 4 };
+            var series = new FTBoxAndWhiskerSeries { ItemsSource = items, XBindingPath = "X", YBindingPath = "Values", BoxPlotMode = mode };
+
+            UIHost.Render(Chart(series));
+
+            Assert.Equal(lower, series.LowerQuartileValues.Single(), 6);
+            Assert.Equal(4.5, series.MedianValues.Single(), 6);
+            Assert.Equal(upper, series.UpperQuartileValues.Single(), 6);
+        }
+
+        [Fact]
+        public void HistogramCountsTheValuesInEachIntervalFromTheFloorOfTheSmallest()
+        {
+            var series = new FTHistogramSeries { ItemsSource = Items(1, 2.5, 3, 3.5, 7), XBindingPath = "X", YBindingPath = "Y", HistogramInterval = 2 };
+
+            UIHost.Render(Chart(series));
+
+            Assert.Equal(new[] { 1d, 3, 0, 1 }, series.YDatas);
+        }
+
+        [Fact]
+        public void SplinePassesSmoothlyThroughItsPoints()
+        {
+            var items = Items(3, 5, 4, 6);
+            var series = new FTSplineSeries { ItemsSource = items, XBindingPath = "X", YBindingPath = "Y" };
+            var chart = Chart(series);
+
+            var paths = RedDrawing(UIHost.Render(chart)).Select(c => c.Path).ToList();
+
+            var curves = paths.Select(p => p.Elements.Last()).ToList();
+            Assert.Equal(3, curves.Count);
+            Assert.All(curves, e => Assert.Equal(CGPathElementType.AddCurveToPoint, e.Type));
+            var ends = curves.Select(e => e.Point3).ToList();
+            var through = new[] { paths[0].Elements[0].Point1 }.Concat(ends).ToList();
+            for (int i = 0; i < items.Count; i++)
+            {
+                Assert.Equal(Px(chart, items[i].X), (double)through[i].X, 1);
+                Assert.Equal(Py(chart, items[i].Y), (double)through[i].Y, 1);
+            }
+
+            for (int i = 1; i < curves.Count; i++)
+            {
+                CGPoint before = curves[i - 1].Point2, at = ends[i - 1], after = curves[i].Point1;
+                double cross = (double)((at.X - before.X) * (after.Y - at.Y) - (at.Y - before.Y) * (after.X - at.X));
+                Assert.True(Math.Abs(cross) < 1, "the spline bends at point " + i);
+            }
+        }
+
+        [Fact]
+        public void OhlcDrawsHighLowLineWithOpenTickBeforeAndCloseTickAfter()
+        {
+            var series = new FTOHLCSeries { ItemsSource = Items(4, 6, 5), XBindingPath = "X", Open = "Open", High = "High", Low = "Low", Close = "Close" };
+            var chart = Chart(series);
+
+            var lines = RedDrawing(UIHost.Render(chart)).Where(c => Math.Abs(c.Rect.GetMidX() - Px(chart, 2)) < 30).ToList();
+
+            double centre = Px(chart, 2);
+            Assert.Contains(lines, c => Math.Abs(c.Rect.X - centre) < 0.5 && Math.Abs(c.Rect.Y - Py(chart, 8)) < 0.5 && Math.Abs(c.Rect.Bottom - Py(chart, 4)) < 0.5);
+            Assert.Contains(lines, c => c.Rect.Height == 0 && Math.Abs(c.Rect.Y - Py(chart, 5)) < 0.5 && c.Rect.X < centre - 1 && Math.Abs(c.Rect.Right - centre) < 0.5);
+            Assert.Contains(lines, c => c.Rect.Height == 0 && Math.Abs(c.Rect.Y - Py(chart, 7)) < 0.5 && c.Rect.Right > centre + 1 && Math.Abs(c.Rect.X - centre) < 0.5);
+        }
+
+        [Fact]
+        public void CandleDrawsBodyFromOpenToCloseAndWicksToHighAndLow()
+        {
+            var series = new FTCandleSeries { ItemsSource = Items(4, 6, 5), XBindingPath = "X", Open = "Open", High = "High", Low = "Low", Close = "Close" };
+            var chart = Chart(series);
+
+            var shapes = RedDrawing(UIHost.Render(chart)).Where(c => Math.Abs(c.Rect.GetMidX() - Px(chart, 2)) < 30).ToList();
+
+            var body = shapes.Single(c => c.Kind == "FillStrokePath").Rect;
+            Assert.True(body.Width > 10);
+            Assert.Equal(Py(chart, 7), (double)body.Y, 1);
+            Assert.Equal(Py(chart, 5), (double)body.Bottom, 1);
+            Assert.Contains(shapes, c => c.Kind == "StrokePath" && Math.Abs(c.Rect.Y - Py(chart, 8)) < 0.5 && Math.Abs(c.Rect.Bottom - body.Y) < 0.5);
+            Assert.Contains(shapes, c => c.Kind == "StrokePath" && Math.Abs(c.Rect.Y - body.Bottom) < 0.5 && Math.Abs(c.Rect.Bottom - Py(chart, 4)) < 0.5);
+        }
+
+        [Theory]
+        [InlineData(ErrorBarType.Fixed, 1, 3, 5)]
+        [InlineData(ErrorBarType.Percentage, 50, 2, 6)]
+        public void ErrorBarSpansItsFixedOrPercentageError(ErrorBarType type, double error, double low, double high)
+        {
+            var series = new FTErrorBarSeries { ItemsSource = Items(4, 0, 8), XBindingPath = "X", YBindingPath = "Y", Type = type, Mode = ErrorBarMode.Vertical, VerticalErrorValue = error };
+            series.VerticalLineStyle.LineColor = UIColor.Red;
+            var chart = Chart(series);
+
+            var bar = RedDrawing(UIHost.Render(chart)).Where(c => Math.Abs(c.Rect.X - Px(chart, 1)) < 0.5).OrderByDescending(c => c.Rect.Height).First().Rect;
+
+            Assert.Equal(Py(chart, high), (double)bar.Y, 1);
+            Assert.Equal(Py(chart, low), (double)bar.Bottom, 1);
+        }
+    }
+}
