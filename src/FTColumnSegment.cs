@@ -64,11 +64,11 @@ namespace BriteZo.iOS
                 return;
             }
 
-            CornerRadius = (Series as FTColumnSeries)?.CornerRadius ?? (Series as FTBarSeries)?.CornerRadius ?? (Series as FTStackingColumnSeries)?.CornerRadius ?? (Series as FTStackingBarSeries)?.CornerRadius ?? ChartCornerRadius.Empty();
+            CornerRadius = (Series as FTColumnSeries)?.CornerRadius ?? (Series as FTStackingColumnSeries)?.CornerRadius ?? (Series as FTStackingBarSeries)?.CornerRadius ?? ChartCornerRadius.Empty();
             RectangleF bounds = SegmentBounds;
             if (EnableAnimation)
             {
-                drawing.DrawRect(bounds.X, bounds.Y, bounds.Width, bounds.Height, Paint);
+                drawing.DrawRect(0, 0, bounds.Width, bounds.Height, Paint);
                 return;
             }
 

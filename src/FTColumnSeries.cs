@@ -97,9 +97,35 @@ namespace BriteZo.iOS
             return this.Width;
         }
 
+        /// <summary>
+        /// Gives each point a segment { x + slot start, x + slot end, y, 0, x }, reusing the segments it
+        /// already has.
+        /// </summary>
         public override void CreateSegments()
         {
-            CreateColumnSegments(this, this.CreateSegment);
+            List<double> xValues = this.GetXValues();
+            if (xValues == null || this.YValues == null)
+            {
+                return;
+            }
+
+            for (int i = 0; i < this.DataCount && i < xValues.Count; i++)
+            {
+                double xValue = xValues[i];
+                var values = new[] { xValue + this.SbsInfo.Start, xValue + this.SbsInfo.End, this.YValues[i], 0, xValue };
+                if (i < this.Segments.Count && this.Segments[i] is FTColumnSegment existing)
+                {
+                    existing.SetData(values);
+                    continue;
+                }
+
+                BriteZoSegment segment = this.CreateSegment();
+                segment.Series = this;
+                segment.SetData(values);
+                this.Segments.Add(segment);
+            }
+
+            this.CreateTrendlineSegments();
         }
 
         protected override BriteZoSegment CreateSegment()
@@ -107,14 +133,43 @@ namespace BriteZo.iOS
             return new FTColumnSegment();
         }
 
+        /// <summary>
+        /// The value a marker sits at: the column's top, its middle (Center) or its base (Bottom).
+        /// </summary>
         internal override double GetDataMarkerPositionAtIndex(int index)
         {
-            return ColumnMarkerPosition(this, index, this.DataMarkerPosition);
+            double value = this.YValues[index];
+            if (double.IsNaN(value))
+            {
+                return double.NaN;
+            }
+
+            if (this.DataMarkerPosition == BriteZoDataMarkerPosition.Bottom)
+            {
+                return 0;
+            }
+
+            return this.DataMarkerPosition == BriteZoDataMarkerPosition.Center ? value / 2 : value;
         }
 
+        /// <summary>
+        /// Turns a point's x and y into the screen point at the middle of its side-by-side slot.
+        /// </summary>
         internal override void CalculateDataPointPosition(int index, ref double x, ref double y)
         {
-            CenterInSlot(this, ref x, ref y);
+            double newX = x + this.SbsInfo.Start + (this.SbsInfo.End - this.SbsInfo.Start) / 2;
+            double newY = y;
+            if (this.ActualXAxis == null || this.ActualYAxis == null || double.IsNaN(x))
+            {
+                return;
+            }
+
+            if (!double.IsNaN(newY))
+            {
+                y = this.IsActualTransposed ? this.ActualXAxis.ValueToPoint(newX) : this.ActualYAxis.ValueToPoint(newY);
+            }
+
+            x = this.IsActualTransposed ? this.ActualYAxis.ValueToPoint(newY) : this.ActualXAxis.ValueToPoint(newX);
         }
 
         internal override PointF CalculateDataMarkerLabelPosition(DataMarkerLabel dataMarkerLabel, SizeF labelSize, PointF labelPoint, float padding, bool isCustomView)
@@ -122,76 +177,6 @@ namespace BriteZo.iOS
             return this.IsActualTransposed ?
                 this.CalculateDataMarkerLabelPositionForBarSeries(dataMarkerLabel, labelSize, labelPoint, padding, isCustomView, this.DataMarkerPosition) :
                 this.CalculateDataMarkerLabelPositionForColumnSeries(dataMarkerLabel, labelSize, labelPoint, padding, isCustomView, this.DataMarkerPosition);
-        }
-
-        /// <summary>
-        /// Gives each point of a column or bar series a segment { x + slot start, x + slot end, y, 0, x },
-        /// reusing the segments it already has.
-        /// </summary>
-        internal static void CreateColumnSegments(FTXyDataSeries series, Func<BriteZoSegment> create)
-        {
-            List<double> xValues = series.GetXValues();
-            if (xValues == null || series.YValues == null)
-            {
-                return;
-            }
-
-            for (int i = 0; i < series.DataCount && i < xValues.Count; i++)
-            {
-                double xValue = xValues[i];
-                var values = new[] { xValue + series.SbsInfo.Start, xValue + series.SbsInfo.End, series.YValues[i], 0, xValue };
-                if (i < series.Segments.Count && series.Segments[i] is FTColumnSegment existing)
-                {
-                    existing.SetData(values);
-                    continue;
-                }
-
-                BriteZoSegment segment = create();
-                segment.Series = series;
-                segment.SetData(values);
-                series.Segments.Add(segment);
-            }
-
-            series.CreateTrendlineSegments();
-        }
-
-        /// <summary>
-        /// The value a marker sits at: the column's top, its middle (Center) or its base (Bottom).
-        /// </summary>
-        internal static double ColumnMarkerPosition(FTXyDataSeries series, int index, BriteZoDataMarkerPosition position)
-        {
-            double value = series.YValues[index];
-            if (double.IsNaN(value))
-            {
-                return double.NaN;
-            }
-
-            if (position == BriteZoDataMarkerPosition.Bottom)
-            {
-                return 0;
-            }
-
-            return position == BriteZoDataMarkerPosition.Center ? value / 2 : value;
-        }
-
-        /// <summary>
-        /// Turns a point's x and y into the screen point at the middle of its side-by-side slot.
-        /// </summary>
-        internal static void CenterInSlot(FTCartesianSeries series, ref double x, ref double y)
-        {
-            double newX = x + series.SbsInfo.Start + (series.SbsInfo.End - series.SbsInfo.Start) / 2;
-            double newY = y;
-            if (series.ActualXAxis == null || series.ActualYAxis == null || double.IsNaN(x))
-            {
-                return;
-            }
-
-            if (!double.IsNaN(newY))
-            {
-                y = series.IsActualTransposed ? series.ActualXAxis.ValueToPoint(newX) : series.ActualYAxis.ValueToPoint(newY);
-            }
-
-            x = series.IsActualTransposed ? series.ActualYAxis.ValueToPoint(newY) : series.ActualXAxis.ValueToPoint(newX);
         }
     }
 }

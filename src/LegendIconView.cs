@@ -137,7 +137,6 @@ namespace BriteZo.iOS
                 case FTColumnSeries:
                 case FTRangeColumnSeries:
                 case FTStackingColumnSeries:
-                case FTBarSeries:
                 case FTStackingBarSeries:
                 case FTHistogramSeries:
                 case WaterfallSeries:
