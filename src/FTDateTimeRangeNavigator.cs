@@ -1220,6 +1220,7 @@ namespace BriteZo.iOS
             // enters the block and is limited later by CheckBound instead.
             if ((LeftThumbPosition + offset > ValueForSeconds(_minimumValue) && RightThumbPosition + offset < ValueForSeconds(_maximumValue)) || !(_isLeftThumbHighlighted && _isRightThumbHighlighted))
             {
+                bool moveRightThumb = _isRightThumbHighlighted;
                 if (_isLeftThumbHighlighted)
                 {
                     _startValue += minutes;
@@ -1244,7 +1245,7 @@ namespace BriteZo.iOS
                         _startValue = RangeNavigatorUtil.CheckBound(_startValue, _endValue, _minimumValue);
                     }
                 }
-                if (_isRightThumbHighlighted)
+                if (moveRightThumb)
                 {
                     _endValue += minutes;
                     // This mirrors the left-thumb case. Crossing below the start swaps the values

@@ -212,6 +212,6 @@ public class ViewAnnotation: ChartAnnotation
 
     internal override bool IsRectContains(float x, float y)
     {
-        return customViewFrame.Contains(x, y);
+        return customViewFrame.Contains(x - (float)(AnnotationView?.Frame.X ?? 0), y - (float)(AnnotationView?.Frame.Y ?? 0));
     }
 }
