@@ -84,12 +84,12 @@ namespace BriteZo.iOS
 				}
 			}
 			CornerRadius = cornerRadius;
-			// When animating, the drawn values are replaced by the SegmentBounds origin and size.
+			// When animating, the bar is drawn in its own layer, from that layer's origin over the SegmentBounds size.
 			if (EnableAnimation)
 			{
-				X1 = SegmentBounds.X;
+				X1 = 0;
 				X2 = SegmentBounds.Width;
-				Y1 = SegmentBounds.Y;
+				Y1 = 0;
 				Y2 = SegmentBounds.Height;
 			}
 			drawing.DrawRect(X1, Y1, X2, Y2, Paint);

@@ -349,12 +349,22 @@ namespace BriteZo.iOS.Tests
         [InlineData(typeof(FTAreaSeries))]
         [InlineData(typeof(FTColumnSeries))]
         [InlineData(typeof(FTScatterSeries))]
+        [InlineData(typeof(FTRangeColumnSeries))]
         public void AnAnimatedSeriesEndsDrawnAsItIsWithoutAnimation(Type type)
         {
-            Func<bool, FTXyDataSeries> make = animate =>
+            Func<bool, FTCartesianSeries> make = animate =>
             {
-                var series = (FTXyDataSeries)Activator.CreateInstance(type);
-                (series.ItemsSource, series.XBindingPath, series.YBindingPath, series.EnableAnimation) = (Points(), "X", "Y", animate);
+                var series = (FTCartesianSeries)Activator.CreateInstance(type);
+                (series.ItemsSource, series.XBindingPath, series.EnableAnimation) = (Points(), "X", animate);
+                if (series is FTRangeSeries range)
+                {
+                    (range.High, range.Low) = ("Y", "X");
+                }
+                else
+                {
+                    ((FTXyDataSeries)series).YBindingPath = "Y";
+                }
+
                 series.DataMarker.ShowMarker = true;
                 return series;
             };
