@@ -3550,10 +3550,8 @@ namespace BriteZo.iOS
             {
                 value = Math.Floor((value / sumOfValues) * 100 * 100) / 100;
             }
-            else
-            {
-                yvalue = value.ToString();
-            }
+
+            yvalue = value.ToString();
 
             // The total is stored on the label even when the content is not a percentage.
             dataMarkerLabel.GrandTotal = sumOfValues;

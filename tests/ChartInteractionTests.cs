@@ -256,12 +256,18 @@ namespace BriteZo.iOS.Tests
             }
         }
 
-        [Fact]
-        public void PercentageDataMarkerLabelsShowEachShareOfTheTotalTruncatedToTwoDecimals()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void PercentageDataMarkerLabelsShowEachShareOfTheTotalTruncatedToTwoDecimals(bool withFormatter)
         {
             var line = Xy<FTLineSeries>();
             line.DataMarker.ShowLabel = true;
             line.DataMarker.LabelContent = BriteZoLabelContent.Percentage;
+            if (!withFormatter)
+            {
+                line.DataMarker.LabelStyle.LabelFormatter = null;
+            }
 
             var texts = Texts(UIHost.Render(NumericChart(line)));
 
