@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Linq;
 
 namespace BriteZo.iOS
 {
@@ -40,8 +39,8 @@ namespace BriteZo.iOS
         /// </summary>
         internal static double[] MinMax(params double[] values)
         {
-            var numbers = values.Where(value => !double.IsNaN(value)).ToArray();
-            return numbers.Length == 0 ? new[] { double.NaN, double.NaN } : new[] { numbers.Min(), numbers.Max() };
+            DoubleRange range = DoubleRange.Union(values);
+            return new[] { range.Start, range.End };
         }
     }
 }

@@ -95,22 +95,22 @@ namespace BriteZo.iOS
 
         internal static CGRect ConvertCGRect(RectangleF rect)
         {
-            return new CGRect(rect.X, rect.Y, rect.Width, rect.Height);
+            return rect;
         }
 
         internal static RectangleF ConvertRectangleF(CGRect rect)
         {
-            return new RectangleF((float)rect.X, (float)rect.Y, (float)rect.Width, (float)rect.Height);
+            return (RectangleF)rect;
         }
 
         internal static SizeF ConvertSizeF(CGSize size)
         {
-            return new SizeF((float)size.Width, (float)size.Height);
+            return (SizeF)size;
         }
 
         internal static PointF ConvertPointF(CGPoint point)
         {
-            return new PointF((float)point.X, (float)point.Y);
+            return (PointF)point;
         }
 
         internal static ChartValueType GetAxisDataType(object value)
@@ -198,7 +198,7 @@ namespace BriteZo.iOS
 
         internal static nfloat AngleToRadians(double angle)
         {
-            return (nfloat)(angle * Math.PI / 180);
+            return (nfloat)(angle * ChartMath.DegressToPI);
         }
 
         /// <summary>

@@ -46,11 +46,12 @@ namespace BriteZo.iOS
             }
 
             double start = Math.Floor(values.Min(v => v.value) / HistogramInterval) * HistogramInterval;
-            int bins = (int)Math.Floor((values.Max(v => v.value) - start) / HistogramInterval) + 1;
+            var byBin = values.ToLookup(v => (int)Math.Floor((v.value - start) / HistogramInterval));
+            int bins = byBin.Max(group => group.Key) + 1;
             for (int bin = 0; bin < bins; bin++)
             {
                 double from = start + bin * HistogramInterval;
-                var inBin = values.Where(v => (int)Math.Floor((v.value - start) / HistogramInterval) == bin).ToList();
+                var inBin = byBin[bin].ToList();
                 var segment = (FTHistogramSegment)CreateSegment();
                 segment.Series = this;
                 segment.XPosition = from + HistogramInterval / 2;
