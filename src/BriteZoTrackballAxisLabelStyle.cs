@@ -58,6 +58,7 @@ namespace BriteZo.iOS
                 BorderWidth = BorderWidth,
                 Font = Font != null ? Font.Copy () as UIFont : (UIFont)ChartUtils.FromName ("HelveticaNeue-Bold", 11f),
                 Margin = Margin,
+                LabelAlignment = LabelAlignment,
                 LabelFormatter = LabelFormatter == null ? new NSNumberFormatter () { PositiveFormat = "#.##", NegativeFormat = "-#.##" } : LabelFormatter,
                 Visible = Visible
             };

@@ -10,12 +10,15 @@ namespace BriteZo.iOS
     /// <summary>
     /// Follows a touch across the plot area: at the touch's X it finds the nearest point of each visible
     /// Cartesian series, lets the chart's delegate change their labels (DidTrackballLabelsGenerate), and
-    /// draws on the adornment layer a line through the touch, a marker on each point and a label beside it.
-    /// Lifting the touch hides it.
+    /// draws on the adornment layer a line through the touch, a marker on each point and a label beside it;
+    /// each axis whose trackball label style is visible gets a label of the trackball's value on it
+    /// (DidAxisTrackballLabelsGenerate). Lifting the touch hides it.
     /// </summary>
     public class BriteZoTrackballBehavior : BriteZoBehavior
     {
         private readonly List<BriteZoPointInfo> pointInfos = new List<BriteZoPointInfo>();
+
+        private readonly List<BriteZoPointInfo> axisPointInfos = new List<BriteZoPointInfo>();
 
         private bool isActive;
 
@@ -85,8 +88,9 @@ namespace BriteZo.iOS
 
             LocationInChart = location;
             pointInfos.Clear();
-            float x = (float)(location.X - plot.X);
-            float y = (float)(location.Y - plot.Y);
+            axisPointInfos.Clear();
+            float x = (float)location.X;
+            float y = (float)location.Y;
             foreach (FTSeries visibleSeries in Chart.VisibleSeries)
             {
                 var series = visibleSeries as FTCartesianSeries;
@@ -125,6 +129,11 @@ namespace BriteZo.iOS
 
             Chart.Delegate?.DidTrackballLabelsGenerate(Chart, pointInfos);
             isActive = pointInfos.Count > 0;
+            if (isActive)
+            {
+                GenerateAxisLabels(pointInfos[0]);
+            }
+
             Chart.AdornmentsLayer?.SetNeedsDisplay();
         }
 
@@ -135,6 +144,7 @@ namespace BriteZo.iOS
         {
             isActive = false;
             pointInfos.Clear();
+            axisPointInfos.Clear();
             Chart?.AdornmentsLayer?.SetNeedsDisplay();
         }
 
@@ -226,7 +236,87 @@ namespace BriteZo.iOS
                 DrawRect(CGRect.Empty, info);
             }
 
+            foreach (BriteZoPointInfo info in axisPointInfos.Where(p => p.Visible))
+            {
+                DrawAxisLabel(context, info);
+            }
+
             UIGraphics.PopContext();
+        }
+
+        /// <summary>
+        /// One label for each axis whose trackball label style is visible: the first point's x value on its
+        /// series' X axis, the value at that point on any other axis, formatted by a copy of the axis's style
+        /// and centred across the axis band at that value; the chart's delegate may change them.
+        /// </summary>
+        private void GenerateAxisLabels(BriteZoPointInfo first)
+        {
+            foreach (FTAxis axis in Chart.Axes.Where(a => a.TrackballLabelStyle.Visible))
+            {
+                double value = axis == first.Series.ActualXAxis ? first.XValue : Chart.PointToValue(axis, first.X, first.Y);
+                BriteZoTrackballAxisLabelStyle style = axis.TrackballLabelStyle.Copy();
+                CGRect band = (CGRect)axis.ArrangeRect;
+                nfloat across = axis.IsVertical ? band.GetMidX() + Chart.ChartClipRect.X : band.GetMidY() + Chart.ChartClipRect.Y;
+                axisPointInfos.Add(new BriteZoPointInfo
+                {
+                    X = axis.IsVertical ? across : Chart.ValueToPoint(axis, value),
+                    Y = axis.IsVertical ? Chart.ValueToPoint(axis, value) : across,
+                    Label = FormatAxisLabel(axis, value, style.LabelFormatter),
+                    LabelStyle = style
+                });
+            }
+
+            Chart.Delegate?.DidAxisTrackballLabelsGenerate(Chart, axisPointInfos);
+        }
+
+        /// <summary>
+        /// The value as its axis shows it: the category, the date of a date-time (category) axis, or the
+        /// number, through the formatter where it formats it.
+        /// </summary>
+        private string FormatAxisLabel(FTAxis axis, double value, NSFormatter formatter)
+        {
+            var dateFormatter = formatter as NSDateFormatter;
+            if (axis is FTDateTimeCategoryAxis dateTimeCategoryAxis)
+            {
+                return dateTimeCategoryAxis.GetLabelContent((int)Math.Round(value), dateFormatter).ToString();
+            }
+
+            if (axis is FTDateTimeAxis dateTimeAxis)
+            {
+                // An empty format means no user format: the axis's own format for its interval is used.
+                NSDateFormatter format = string.IsNullOrEmpty(dateFormatter?.DateFormat) ? dateTimeAxis.GetSpecificFormatedLabel(dateTimeAxis.ActualIntervalType) : dateFormatter;
+                return FTAxis.GetFormattedAxisLabel(format, DateTime.FromOADate(value)).ToString();
+            }
+
+            return ChartUtils.GetString(value, Chart, formatter, (axis as FTCategoryAxis)?.ActualSeries);
+        }
+
+        /// <summary>
+        /// Draws an axis label (background, border and text) centred on its point, moved along the axis by
+        /// half its size before it (Near) or after it (Far).
+        /// </summary>
+        private void DrawAxisLabel(CGContext context, BriteZoPointInfo info)
+        {
+            var style = (BriteZoTrackballAxisLabelStyle)info.LabelStyle;
+            CGSize size = new NSString(info.Label ?? string.Empty).GetSizeUsingAttributes(new UIStringAttributes { Font = style.Font });
+            UIEdgeInsets margin = style.Margin;
+            nfloat width = size.Width + margin.Left + margin.Right;
+            nfloat height = size.Height + margin.Top + margin.Bottom;
+            nfloat shift = style.LabelAlignment == BriteZoAlignment.Near ? -0.5f : style.LabelAlignment == BriteZoAlignment.Far ? 0.5f : 0;
+            bool vertical = style.Axis.IsVertical;
+            var frame = new CGRect((nfloat)info.X - width / 2 + (vertical ? 0 : shift * width), (nfloat)info.Y - height / 2 - (vertical ? shift * height : 0), width, height);
+            context.SetFillColor((style.BackgroundColor ?? UIColor.Black).CGColor);
+            context.FillRect(frame);
+            if (style.BorderColor != null && style.BorderWidth > 0)
+            {
+                context.SetStrokeColor(style.BorderColor.CGColor);
+                context.SetLineWidth(style.BorderWidth);
+                context.AddRect(frame);
+                context.StrokePath();
+            }
+
+            UIColor textColor = style.Color ?? ChartUtils.ContrastColor(style.BackgroundColor);
+            new NSString(info.Label ?? string.Empty).DrawString(new CGPoint(frame.X + margin.Left, frame.Y + margin.Top), new UIStringAttributes { Font = style.Font, ForegroundColor = textColor });
         }
 
         private string FormatLabel(double value)

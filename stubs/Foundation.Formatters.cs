@@ -160,6 +160,11 @@ namespace Foundation
             return text;
         }
 
+        public override string StringFor(NSObject value)
+        {
+            return value is NSNumber number ? StringFromNumber(number) : null;
+        }
+
         static bool ContainsDigit(string text)
         {
             foreach (char c in text)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BriteZo.iOS;
 using CoreGraphics;
+using Foundation;
 using UIKit;
 using Xunit;
 using Chart = global::BriteZo.iOS.BriteZo;
@@ -29,6 +30,9 @@ namespace BriteZo.iOS.Tests
 
             public override void DidDataPointSelect(Chart chart, BriteZoSelectionInfo info) =>
                 Calls.Add($"did {info.PreviousSelectedIndex}->{info.SelectedDataPointIndex}");
+
+            public override void DidAxisTrackballLabelsGenerate(Chart chart, List<BriteZoPointInfo> pointsInfo) =>
+                pointsInfo.ForEach(info => { Calls.Add(info.Label); info.Label = "Day " + info.Label; });
         }
 
         static readonly double[] Closes = { 10, 12, 11, 14, 13, 16, 15, 18 };
@@ -321,6 +325,48 @@ namespace BriteZo.iOS.Tests
 
             Assert.Empty(trackball.PointInfos);
             Assert.Empty(Strokes(UIHost.Render(chart), UIColor.Red));
+        }
+
+        static Chart Week(BriteZoDelegate listener = null)
+        {
+            var chart = ChartAxesTests.Chart(new FTCategoryAxis(), new FTNumericalAxis { Minimum = NSNumber.FromDouble(0), Maximum = NSNumber.FromDouble(30) },
+                new FTLineSeries { ItemsSource = ChartAxesTests.Points(("Mon", 12.1), ("Tue", 14.2), ("Wed", 21.3), ("Thu", 17.4)), XBindingPath = "X", YBindingPath = "Y" },
+                new FTLineSeries { ItemsSource = ChartAxesTests.Points(("Mon", 4.1), ("Tue", 6.2), ("Wed", 9.3), ("Thu", 7.4)), XBindingPath = "X", YBindingPath = "Y" });
+            (chart.Frame, chart.Delegate) = (new CGRect(0, 0, 420, 320), listener);
+            chart.Behaviors.Add(new BriteZoTrackballBehavior());
+            return chart;
+        }
+
+        [Fact]
+        public void TrackballShowsThePointsNearestTheTouch()
+        {
+            var chart = Week();
+            UIHost.Render(chart);
+
+            UIHost.TouchBegan(chart, At(chart, 1.7, 5));
+
+            var texts = Texts(UIHost.Render(chart));
+            Assert.Contains("21.3", texts);
+            Assert.Contains("9.3", texts);
+            Assert.DoesNotContain("14.2", texts);
+        }
+
+        [Fact]
+        public void TrackballLabelsTheCategoryUnderItOnTheAxisAsTheDelegateNamesIt()
+        {
+            var recorder = new RecordingDelegate();
+            var chart = Week(recorder);
+            chart.PrimaryAxis.TrackballLabelStyle.Visible = true;
+            UIHost.Render(chart);
+
+            UIHost.TouchBegan(chart, At(chart, 2.2, 5));
+
+            var ctx = UIHost.Render(chart);
+            var label = Fills(ctx, UIColor.Black, "FillRect").Single().Rect;
+            Assert.Equal(new[] { "Wed" }, recorder.Calls);
+            Assert.True(label.Contains(ctx.Commands.Single(c => c.Text == "Day Wed").Rect.Location));
+            Assert.Equal((double)At(chart, 2, 0).X, (double)label.GetMidX(), 1);
+            Assert.True(label.Y > chart.SeriesClipRect.Bottom);
         }
 
         [Fact]
