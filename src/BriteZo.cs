@@ -446,14 +446,16 @@ namespace BriteZo.iOS
             foreach (var series in this.Series)
             {
                 // Only Cartesian series own their own X and Y axes, so only those axes are
-                // removed.
+                // removed; the chart's primary and secondary axes stay.
                 var cartesianSeries = series as FTCartesianSeries;
                 if (cartesianSeries != null)
                 {
                     FTAxis xAxis = cartesianSeries.XAxis;
                     FTAxis yAxis = cartesianSeries.YAxis;
-                    this.Axes.Remove(xAxis);
-                    this.Axes.Remove(yAxis);
+                    if (xAxis != this.PrimaryAxis && xAxis != this.SecondaryAxis)
+                        this.Axes.RemoveItem(xAxis, this.DependentSeriesAxes.Contains(xAxis));
+                    if (yAxis != this.PrimaryAxis && yAxis != this.SecondaryAxis)
+                        this.Axes.RemoveItem(yAxis, this.DependentSeriesAxes.Contains(yAxis));
                 }
 
                 series.RemoveLayers();

@@ -150,15 +150,17 @@ namespace BriteZo.iOS.Tests
             Assert.NotEqual(fills[0], fills[1]);
         }
 
-        class TwoPointSource : BriteZoDataSource
+        class PointSource : BriteZoDataSource
         {
             public double Last { get; set; } = 4;
+
+            public nint Count { get; set; } = 2;
 
             public override nint NumberOfSeriesInChart(global::BriteZo.iOS.BriteZo chart) => 1;
 
             public override FTSeries GetSeries(global::BriteZo.iOS.BriteZo chart, nint index) => new FTColumnSeries();
 
-            public override nint GetNumberOfDataPoints(global::BriteZo.iOS.BriteZo chart, nint index) => 2;
+            public override nint GetNumberOfDataPoints(global::BriteZo.iOS.BriteZo chart, nint index) => Count;
 
             public override BriteZoDataPoint GetDataPoint(global::BriteZo.iOS.BriteZo chart, nint index, nint seriesIndex)
             {
@@ -169,19 +171,26 @@ namespace BriteZo.iOS.Tests
         [Fact]
         public void DataSourceSuppliesTheSeriesAndReloadDataRedrawsIt()
         {
-            var source = new TwoPointSource();
+            var source = new PointSource();
             var chart = Chart(new FTNumericalAxis(), new FTNumericalAxis());
             chart.DataSource = source;
             chart.ReloadData();
 
             var before = UIHost.Render(chart).Commands.Where(c => c.Kind == "FillPath").Select(c => (double)c.Rect.Height).ToList();
             source.Last = 8;
+            source.Count = 3;
             chart.ReloadData();
-            var after = UIHost.Render(chart).Commands.Where(c => c.Kind == "FillPath").Select(c => (double)c.Rect.Height).ToList();
+            var drawing = UIHost.Render(chart);
+            var columns = drawing.Commands.Where(c => c.Kind == "FillPath").ToList();
 
             Assert.Equal(2, before.Count);
             Assert.Equal(2, before[1] / before[0], 1);
-            Assert.Equal(4, after[1] / after[0], 1);
+            Assert.Equal(4, columns[1].Rect.Height / columns[0].Rect.Height, 1);
+            // The chart's own axes survive the reload: they are drawn for the new data, and all three
+            // columns sit on the new scale.
+            Assert.Equal(new[] { "0", "2", "4", "6", "8", "-1", "0", "1", "2", "3" }, Texts(drawing));
+            Assert.Equal(3, columns.Count);
+            Assert.All(columns, c => Assert.True(c.Rect.Width > 0 && c.Rect.Y >= 0));
         }
 
         [Fact]
