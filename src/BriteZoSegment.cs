@@ -245,6 +245,8 @@ namespace BriteZo.iOS
 
                     SetGradientBoundRect();
                     AddSegmentShapeLayer((CGRect)frame, context);
+                    // Started: the series animates on while its segments hold their layers.
+                    Series.NeedToAnimateSeries = false;
                 }
 
                 return;

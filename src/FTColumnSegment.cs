@@ -66,7 +66,7 @@ namespace BriteZo.iOS
 
             CornerRadius = (Series as FTColumnSeries)?.CornerRadius ?? (Series as FTStackingColumnSeries)?.CornerRadius ?? (Series as FTStackingBarSeries)?.CornerRadius ?? ChartCornerRadius.Empty();
             RectangleF bounds = SegmentBounds;
-            if (EnableAnimation)
+            if (EnableAnimation && Series.CanAnimate())
             {
                 drawing.DrawRect(0, 0, bounds.Width, bounds.Height, Paint);
                 return;
@@ -83,7 +83,7 @@ namespace BriteZo.iOS
         internal override void SetGradientBoundRect()
         {
             RectangleF bounds = SegmentBounds;
-            GradientBounds = EnableAnimation ? new RectangleF(0, 0, bounds.Width, bounds.Height) : bounds;
+            GradientBounds = EnableAnimation && Series.CanAnimate() ? new RectangleF(0, 0, bounds.Width, bounds.Height) : bounds;
         }
 
         internal override RectangleF SegmentBoundRect()

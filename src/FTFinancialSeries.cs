@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CoreAnimation;
 using UIKit;
 
 namespace BriteZo.iOS
@@ -133,6 +134,11 @@ namespace BriteZo.iOS
         internal override void GenerateDataPoints()
         {
             GenerateFinancialPoints();
+        }
+
+        protected internal override CAAnimation AnimationForSegment(BriteZoSegment segment)
+        {
+            return FTColumnSeries.GrowAnimation(this, segment, base.AnimationForSegment(segment));
         }
 
         protected override void OnBindingPathChanged()

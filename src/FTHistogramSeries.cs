@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CoreAnimation;
 
 namespace BriteZo.iOS
 {
@@ -66,6 +67,11 @@ namespace BriteZo.iOS
         protected override BriteZoSegment CreateSegment()
         {
             return new FTHistogramSegment();
+        }
+
+        protected internal override CAAnimation AnimationForSegment(BriteZoSegment segment)
+        {
+            return FTColumnSeries.GrowAnimation(this, segment, base.AnimationForSegment(segment));
         }
 
         internal override double GetDataMarkerPositionAtIndex(int index)

@@ -85,7 +85,7 @@ namespace BriteZo.iOS
 			}
 			CornerRadius = cornerRadius;
 			// When animating, the bar is drawn in its own layer, from that layer's origin over the SegmentBounds size.
-			if (EnableAnimation)
+			if (EnableAnimation && Series.CanAnimate())
 			{
 				X1 = 0;
 				X2 = SegmentBounds.Width;
@@ -181,7 +181,7 @@ namespace BriteZo.iOS
 		{
 			// When animating, the gradient is placed at the origin rather than at the bar's screen
 			// position.
-			if (EnableAnimation)
+			if (EnableAnimation && Series.CanAnimate())
 			{
 				GradientBounds = new RectangleF(0, 0, X2 - X1, Y2 - Y1);
 			}

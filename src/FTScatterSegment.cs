@@ -115,7 +115,7 @@ namespace BriteZo.iOS
         /// </summary>
         internal override void SetGradientBoundRect()
         {
-            if (EnableAnimation)
+            if (EnableAnimation && Series.CanAnimate())
                 GradientBounds = new RectangleF(0, 0, SegmentBounds.Width, SegmentBounds.Height);
             else
                 GradientBounds = SegmentBounds;

@@ -981,9 +981,10 @@ namespace BriteZo.iOS
 
         internal bool CanAnimate()
         {
-            // Both flags must be set. EnableAnimation is the user's setting; NeedToAnimateSeries
-            // is raised again by data, binding and Animate calls.
-            return this.EnableAnimation && this.NeedToAnimateSeries;
+            // EnableAnimation is the user's setting; NeedToAnimateSeries is raised again by data,
+            // binding and Animate calls and lowered once the animation has started, which then
+            // runs while the segments hold their animation layers (the next layout drops them).
+            return this.EnableAnimation && (this.NeedToAnimateSeries || this.Segments.Any(segment => segment.ActualAnimationLayer != null));
         }
 
         protected void ClearUnUsedDataMarkerLabels(int dataCount)
@@ -4019,7 +4020,7 @@ namespace BriteZo.iOS
 
             var isTriangularSeries = this is FTTriangularSeries;
             this.NeedToAnimateSeries = true;
-            this.NeedToStopMarkerAnimation = !isTriangularSeries;
+            this.NeedToStopMarkerAnimation = this.EnableAnimation && !isTriangularSeries;
             this.SeriesRenderer.SetNeedsDisplay();
             this.SeriesDataMarkerRenderer.SetNeedsDisplay();
 

@@ -65,7 +65,7 @@ namespace BriteZo.iOS
             // With animation the circle is drawn at the middle of its own bounds, in coordinates
             // whose origin is the bounds' corner, not at the plot position from OnLayout. This
             // overwrites CenterX and CenterY until the next layout.
-            if (EnableAnimation)
+            if (EnableAnimation && Series.CanAnimate())
             {
                 CenterX = this.SegmentBounds.Width / 2;
                 CenterY = this.SegmentBounds.Height / 2;
@@ -147,7 +147,7 @@ namespace BriteZo.iOS
                 }
                 GradientBounds = new RectangleF(x1, y1, x2 - x1, y2 - y1);
             }
-            else if (EnableAnimation)
+            else if (EnableAnimation && Series.CanAnimate())
             {
                 // Animated bubbles draw in bounds-local coordinates, so the gradient rectangle
                 // starts at the origin to match OnDraw.

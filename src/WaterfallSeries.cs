@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CoreAnimation;
 using CoreGraphics;
 using UIKit;
 
@@ -255,6 +256,11 @@ namespace BriteZo.iOS
         protected override BriteZoSegment CreateSegment()
         {
             return new WaterfallSegment();
+        }
+
+        protected internal override CAAnimation AnimationForSegment(BriteZoSegment segment)
+        {
+            return FTColumnSeries.GrowAnimation(this, segment, base.AnimationForSegment(segment));
         }
 
         protected internal override void SetFillColor(BriteZoSegment segment)

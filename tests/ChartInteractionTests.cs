@@ -354,7 +354,10 @@ namespace BriteZo.iOS.Tests
         [Theory]
         [InlineData(typeof(FTAreaSeries))]
         [InlineData(typeof(FTColumnSeries))]
+        [InlineData(typeof(FTBarSeries))]
+        [InlineData(typeof(FTLineSeries))]
         [InlineData(typeof(FTScatterSeries))]
+        [InlineData(typeof(FTBubbleSeries))]
         [InlineData(typeof(FTRangeColumnSeries))]
         public void AnAnimatedSeriesEndsDrawnAsItIsWithoutAnimation(Type type)
         {
@@ -371,22 +374,31 @@ namespace BriteZo.iOS.Tests
                     ((FTXyDataSeries)series).YBindingPath = "Y";
                 }
 
+                if (series is FTBubbleSeries bubble)
+                {
+                    bubble.Size = "Y";
+                }
+
                 series.DataMarker.ShowMarker = true;
                 return series;
             };
-            Func<CGContext, string[]> shapes = ctx => ctx.Commands.Where(c => c.Kind == "FillPath" || c.Kind == "FillStrokePath")
+            Func<CGContext, string[]> shapes = ctx => ctx.Commands.Where(c => c.Kind.EndsWith("Path"))
                 .Select(c => string.Format("{0:0.0} {1:0.0} {2:0.0} {3:0.0}", (double)c.Rect.X, (double)c.Rect.Y, (double)c.Rect.Width, (double)c.Rect.Height)).ToArray();
-            var still = shapes(UIHost.Render(NumericChart(make(false))));
+            var stillChart = NumericChart(make(false));
+            var still = shapes(UIHost.Render(stillChart));
+            stillChart.AnimateSeries();
+            Assert.Equal(still, shapes(UIHost.Render(stillChart)));
             var animated = make(true);
             var chart = NumericChart(animated);
             UIHost.Render(chart);
 
             chart.AnimateSeries();
-            UIHost.Render(chart);
+            Assert.Equal(still, shapes(UIHost.Render(chart)));
+            Assert.All(animated.Segments, segment => Assert.NotNull(segment.ActualAnimationLayer.AnimationKeys));
             NSRunLoop.Current.RunUntil(NSDate.Now.AddSeconds(animated.AnimationDuration + 0.1));
 
-            Assert.All(animated.Segments, segment => Assert.NotNull(segment.ActualAnimationLayer));
             Assert.Equal(still, shapes(UIHost.Render(chart)));
+            Assert.All(animated.Segments, segment => Assert.Null(segment.ActualAnimationLayer));
         }
     }
 }
