@@ -1358,7 +1358,7 @@ namespace BriteZo.iOS
         /// Maps a data point to screen coordinates on a polar chart. The radius comes from the
         /// secondary axis: ValueToPoint of yValue, measured against the centre, less half the chart
         /// height after removing twice the axis rendered height, plus twice the plot offset. The
-        /// angle comes from xValue times 360 through the primary axis, shifted by its start angle.
+        /// angle is the primary axis' polar coefficient of xValue times 360, shifted by its start angle.
         /// </summary>
         internal CGPoint PolarPoint(double xValue, double yValue)
         {
@@ -1371,7 +1371,7 @@ namespace BriteZo.iOS
             nfloat renderedHeight = chartHeight - offset;
             var rangeOffset = secondaryAxis.ValueToPoint(yValue);
             var radiusvalue = (float)(center.Y - (nfloat)rangeOffset - (renderedHeight / 2) + (2 * secondaryAxis.ActualPlotOffset));
-            var angleCoefficient = primaryAxis.ValueToPolarCoefficient(xValue * 360);
+            var angleCoefficient = primaryAxis.ValueToPolarCoefficient(xValue) * 360;
             return primaryAxis.PointForRadius(radiusvalue, FTAxis.AngleToRadians(angleCoefficient + primaryAxis.PolarStartAngle));
         }
 

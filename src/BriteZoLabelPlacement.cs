@@ -4,6 +4,7 @@ namespace BriteZo.iOS
 {
     public enum BriteZoLabelPlacement
     {
+        OnTicks,
         BetweenTicks
     }
 }

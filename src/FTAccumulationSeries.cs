@@ -24,6 +24,7 @@ namespace BriteZo.iOS
         protected FTAccumulationSeries()
         {
             YValues = new List<double>();
+            ColorModel.Palette = BriteZoColorPalette.Metro;
         }
 
         public string YBindingPath

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using Foundation;
 
 namespace BriteZo.iOS
 {
@@ -51,6 +52,69 @@ namespace BriteZo.iOS
                 segment.SetData((float)top, (float)(top + height), (float)value);
                 Segments.Add(segment);
                 top += height;
+            }
+        }
+
+        /// <summary>
+        /// One data marker label per slice, at the middle of the slice (moved with it when exploded). Zero and
+        /// NaN values get an empty label; the delegate may give a custom view or rewrite the text.
+        /// </summary>
+        internal override void CreateDataMarkerLabels()
+        {
+            if (!DataMarker.ShowLabel && !DataMarker.ShowMarker)
+            {
+                return;
+            }
+
+            if (!SegmentsCreated)
+            {
+                DataMarkerLabels.Clear();
+                foreach (var view in SeriesDataMarkerRenderer.Subviews)
+                {
+                    ChartUtils.RemoveSuperView(view);
+                }
+            }
+
+            for (int i = 0; i < Segments.Count; i++)
+            {
+                var segment = (FTPyramidSegment)Segments[i];
+                float[] points = SlicePoints(segment.Top, segment.Bottom, segment.Exploded);
+                var point = new PointF((points[0] + points[2]) / 2, (points[1] + points[5]) / 2);
+                double value = YValues[i];
+                DataMarkerLabel label = i < DataMarkerLabels.Count ? DataMarkerLabels[i] : null;
+                if (label == null)
+                {
+                    label = CreateDataMarkerInstance(i);
+                    label.Series = this;
+                    label.Index = i;
+                    label.Data = ActualData[i];
+                    label.ActualLabelStyle = label.LabelStyle ?? DataMarker.LabelStyle;
+                    label.Label = GetDataMarkerLabelContent(value, SumOfYValues(), label);
+                    DataMarkerLabels.Add(label);
+                    if (Chart is BriteZo chart && chart.Delegate != null)
+                    {
+                        label.View = chart.Delegate.ViewForDataMarkerLabel(chart, new NSString(label.Label), i, this);
+                        string content = label.View == null ? (string)chart.Delegate.GetFormattedDataMarkerLabel(chart, new NSString(label.Label), i, this) : label.Label;
+                        if (!content.Equals(label.Label))
+                        {
+                            label.CustomLabel = label.Label = content;
+                        }
+                    }
+
+                    OnDataMarkerLabelCreated(label);
+                }
+
+                label.IsEmpty = double.IsNaN(value) || value == 0;
+                label.SetData(point.X, point.Y);
+                if (label.CustomLabel == null)
+                {
+                    label.Label = GetDataMarkerLabelContent(value, SumOfYValues(), label);
+                }
+
+                bool isCustomView = label.View != null;
+                SizeF size = isCustomView ? GetCustomViewSize(label.View) : label.ActualLabelStyle.MeasureLabel(label.Label);
+                PointF origin = isCustomView ? new PointF(point.X - size.Width / 2, point.Y - size.Height / 2) : point;
+                label.LabelPositionPoint = CalculateDataMarkerLabelPosition(label, size, origin, label.ActualLabelStyle.GetLabelPadding(), isCustomView);
             }
         }
 

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using BriteZo.iOS;
 using CoreGraphics;
+using Foundation;
 using UIKit;
 using Xunit;
 
@@ -146,6 +147,112 @@ namespace BriteZo.iOS.Tests
             Assert.Equal(2, slices.Count);
             Assert.Equal(new[] { 0d, 90d }, RimAngles(slices[0]));
             Assert.Equal(new[] { 90d, 0d }, RimAngles(slices[1]));
+        }
+
+        [Fact]
+        public void PieSlicesAndTheirLegendIconsTakeEachItsOwnPaletteColour()
+        {
+            var series = new FTPieSeries { ItemsSource = Items(1, 2, 3, 4, 5), XBindingPath = "X", YBindingPath = "Y" };
+            var chart = Chart(series);
+            series.Color = null;
+            chart.Legend.Visible = true;
+
+            var fills = UIHost.Render(chart).Commands.Where(c => c.Kind.StartsWith("Fill") && c.Rect.Width > 0 && (double)c.FillColor.Alpha > 0).ToList();
+
+            var slices = fills.Where(c => c.Kind == "FillPath").Select(c => string.Join(",", c.FillColor.Components)).ToList();
+            var icons = fills.Where(c => c.Kind == "FillStrokePath").Select(c => string.Join(",", c.FillColor.Components)).ToList();
+            Assert.Equal(5, slices.Distinct().Count());
+            Assert.Equal(slices, icons);
+        }
+
+        [Theory]
+        [InlineData(typeof(FTPyramidSeries))]
+        [InlineData(typeof(FTFunnelSeries))]
+        public void TriangularSeriesLabelEachSliceWithItsValueInsideIt(Type type)
+        {
+            var series = (FTTriangularSeries)Activator.CreateInstance(type);
+            series.ItemsSource = Items(12, 30, 6, 24, 18);
+            series.XBindingPath = "X";
+            series.YBindingPath = "Y";
+            series.DataMarker.ShowLabel = true;
+
+            var drawing = UIHost.Render(Chart(series));
+
+            var slices = RedDrawing(drawing).Where(c => c.Kind == "FillPath").Select(c => c.Rect).ToList();
+            var labels = drawing.Commands.Where(c => c.Kind == "Text").ToList();
+            Assert.Equal(new[] { "12", "30", "6", "24", "18" }, labels.Select(c => c.Text));
+            for (int i = 0; i < slices.Count; i++)
+            {
+                CGPoint centre = TextCentre(labels[i]);
+                Assert.True(slices[i].Contains(centre), labels[i].Text + " at " + centre + " is not in its slice " + slices[i]);
+                Assert.Equal((double)slices[i].GetMidX(), (double)centre.X, 1);
+            }
+        }
+
+        [Fact]
+        public void PolarPointsOnAnAxisFromTenSitAtTheirLabelsAngles()
+        {
+            var items = Items(3, 5, 4, 6, 2, 3, 4, 5, 1);
+            items.ForEach(item => item.X += 9);
+            var series = new FTPolarSeries { ItemsSource = items, XBindingPath = "X", YBindingPath = "Y" };
+
+            var drawing = UIHost.Render(Chart(series));
+
+            CGPoint centre = Spokes(drawing).Points[0];
+            var points = RedDrawing(drawing).Select(c => c.Points[0]).ToList();
+            var labels = drawing.Commands.Where(c => c.Kind == "Text" && int.Parse(c.Text) >= 10 && int.Parse(c.Text) < 18).ToList();
+            Assert.Equal(new[] { "10", "12", "14", "16" }, labels.Select(c => c.Text));
+            Assert.All(labels, label => AssertSameAngle(Angle(centre, TextCentre(label)), Angle(centre, points[int.Parse(label.Text) - 10])));
+        }
+
+        [Fact]
+        public void RadarOverFiveCategoriesSpreadsThemAFifthOfTheCircleApartWithASpokeAndALabelEach()
+        {
+            var series = new FTRadarSeries { ItemsSource = ChartAxesTests.Points(("Speed", 3), ("Power", 5), ("Range", 4), ("Cost", 6), ("Comfort", 2)), XBindingPath = "X", YBindingPath = "Y" };
+            var chart = Chart(series);
+            chart.PrimaryAxis = new FTCategoryAxis();
+            chart.SecondaryAxis = new FTNumericalAxis { Minimum = NSNumber.FromDouble(0) };
+
+            var drawing = UIHost.Render(chart);
+
+            var spokes = Spokes(drawing).Points;
+            CGPoint centre = spokes[0];
+            var angles = RedDrawing(drawing).Select(c => Math.Round(Angle(centre, c.Points[0]))).ToList();
+            Assert.Equal(new[] { 270d, 342, 54, 126, 198 }, angles);
+            Assert.Equal(angles, spokes.Where((p, i) => i % 2 == 1).Select(p => Math.Round(Angle(centre, p))));
+            var labels = drawing.Commands.Where(c => c.Kind == "Text" && char.IsLetter(c.Text[0])).ToList();
+            Assert.Equal(new[] { "Speed", "Power", "Range", "Cost", "Comfort" }, labels.Select(c => c.Text));
+            for (int i = 0; i < labels.Count; i++)
+            {
+                AssertSameAngle(angles[i], Angle(centre, TextCentre(labels[i])));
+            }
+        }
+
+        /// <summary>
+        /// The angular axis' grid: a stroke from the centre to the rim for each tick.
+        /// </summary>
+        private static DrawCommand Spokes(CGContext drawing)
+        {
+            return drawing.Commands.Single(c => c.Kind == "StrokePath" && c.Points.Length > 2 && c.Points.Where((p, i) => i % 2 == 0).Distinct().Count() == 1);
+        }
+
+        /// <summary>
+        /// The middle of a drawn text, by the host stand-in's text metrics (0.6 of the font size per character
+        /// wide, 1.2 high).
+        /// </summary>
+        private static CGPoint TextCentre(DrawCommand text)
+        {
+            return new CGPoint(text.Points[0].X + 0.3 * text.FontSize * text.Text.Length, text.Points[0].Y + 0.6 * text.FontSize);
+        }
+
+        private static double Angle(CGPoint centre, CGPoint point)
+        {
+            return (Math.Atan2((double)(point.Y - centre.Y), (double)(point.X - centre.X)) * 180 / Math.PI + 360) % 360;
+        }
+
+        private static void AssertSameAngle(double expected, double actual)
+        {
+            Assert.True(Math.Abs((expected - actual + 540) % 360 - 180) < 3, actual + " is not at " + expected);
         }
 
         private static double[] RimAngles(DrawCommand slice)
