@@ -241,10 +241,12 @@ namespace BriteZo.iOS
 
         /// <summary>
         /// Like GetPeriodStrip, but takes the start as a parameter and returns the next repeat as a
-        /// DateTime rather than a span. An unknown interval type returns the start itself.
+        /// DateTime rather than a span; a negative direction returns the previous repeat. An unknown interval
+        /// type returns the start itself.
         /// </summary>
-        internal DateTime GetsPeriodStrip(double actualStart)
+        internal DateTime GetsPeriodStrip(double actualStart, int direction = 1)
         {
+            var every = direction * (int)this.RepeatEvery;
             var intervalType = this.repeatEveryType;
             if (intervalType == BriteZoDateTimeIntervalType.Auto)
             {
@@ -255,19 +257,19 @@ namespace BriteZo.iOS
             switch (intervalType)
             {
                 case BriteZoDateTimeIntervalType.Days:
-                    return dateTime.AddDays((int)this.RepeatEvery);
+                    return dateTime.AddDays(every);
                 case BriteZoDateTimeIntervalType.Hours:
-                    return dateTime.AddHours((int)this.RepeatEvery);
+                    return dateTime.AddHours(every);
                 case BriteZoDateTimeIntervalType.Minutes:
-                    return dateTime.AddMinutes((int)this.RepeatEvery);
+                    return dateTime.AddMinutes(every);
                 case BriteZoDateTimeIntervalType.Months:
-                    return dateTime.AddMonths((int)this.RepeatEvery);
+                    return dateTime.AddMonths(every);
                 case BriteZoDateTimeIntervalType.Seconds:
-                    return dateTime.AddSeconds((int)this.RepeatEvery);
+                    return dateTime.AddSeconds(every);
                 case BriteZoDateTimeIntervalType.Milliseconds:
-                    return dateTime.AddMilliseconds((int)this.RepeatEvery);
+                    return dateTime.AddMilliseconds(every);
                 case BriteZoDateTimeIntervalType.Years:
-                    return dateTime.AddYears((int)this.RepeatEvery);
+                    return dateTime.AddYears(every);
                 default:
                     return dateTime;
             }

@@ -628,7 +628,7 @@ namespace BriteZo.iOS
                 {
                     if (this is BriteZoDateTimeStripLine)
                     {
-                        strip -= ConvertToDouble(((BriteZoDateTimeStripLine)this).GetsPeriodStrip(strip)) - strip;
+                        strip = ConvertToDouble(((BriteZoDateTimeStripLine)this).GetsPeriodStrip(strip, -1));
                         axisStrip = (axisStrip >= 1) ? axisStrip : 0;
                     }
                     else

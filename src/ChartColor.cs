@@ -69,17 +69,22 @@ namespace BriteZo.iOS
         }
 
         /// <summary>
-        /// The colour that stands for a gradient where one colour is needed: its first stop's colour (the
-        /// stand-in host has no pattern images), or the empty colour when it has no stops.
+        /// A pattern colour that paints the gradient from the bottom to the top of <paramref name="bounds"/>
+        /// within an image the size of <paramref name="frame"/>, or the empty colour when it has no stops.
         /// </summary>
         internal static UIColor CreateGradientColor(ChartGradientColor gradientColor, CGRect frame, CGRect bounds)
         {
-            if (gradientColor == null || gradientColor.GradientStops.Count == 0)
+            var gradient = BriteZoColorModel.GetGradient(gradientColor);
+            if (gradient == null)
             {
                 return null;
             }
 
-            return gradientColor.GradientStops[0].Color;
+            UIGraphics.BeginImageContext(frame.Size);
+            UIGraphics.GetCurrentContext().DrawLinearGradient(new CGGradient(CGColorSpace.CreateDeviceRGB(), gradient.Colors, gradient.Offsets), new CGPoint(bounds.GetMidX(), bounds.Bottom), new CGPoint(bounds.GetMidX(), bounds.Top), CGGradientDrawingOptions.DrawsBeforeStartLocation | CGGradientDrawingOptions.DrawsAfterEndLocation);
+            var image = UIGraphics.GetImageFromCurrentImageContext();
+            UIGraphics.EndImageContext();
+            return UIColor.FromPatternImage(image);
         }
 
         internal static UIColor CreateGradientLayerColor(BriteZoSegment segment, CGRect gradientRect, CGRect rect)

@@ -4,7 +4,7 @@ using nfloat = System.Runtime.InteropServices.NFloat;
 
 namespace CoreGraphics
 {
-    /// <summary>An RGBA colour, each component in 0..1.</summary>
+    /// <summary>An RGBA colour, each component in 0..1, or a pattern colour that paints an image.</summary>
     public class CGColor
     {
         public CGColor(double red, double green, double blue, double alpha)
@@ -12,16 +12,30 @@ namespace CoreGraphics
             Components = new nfloat[] { (nfloat)red, (nfloat)green, (nfloat)blue, (nfloat)alpha };
         }
 
-        /// <summary>Red, green, blue and alpha.</summary>
+        /// <summary>A pattern colour: its only component is alpha.</summary>
+        public CGColor(UIKit.UIImage patternImage)
+        {
+            PatternImage = patternImage;
+            Components = new nfloat[] { 1 };
+        }
+
+        /// <summary>Red, green, blue and alpha; alpha alone for a pattern colour.</summary>
         public nfloat[] Components { get; }
+
+        public UIKit.UIImage PatternImage { get; }
 
         public nfloat Alpha
         {
-            get { return Components[3]; }
+            get { return Components[Components.Length - 1]; }
         }
 
         public override string ToString()
         {
+            if (PatternImage != null)
+            {
+                return "Pattern(" + PatternImage.Size + ")";
+            }
+
             return "RGBA(" + Components[0] + ", " + Components[1] + ", " + Components[2] + ", " + Components[3] + ")";
         }
     }

@@ -22,7 +22,15 @@ namespace UIKit
 
         readonly nfloat alpha;
 
+        readonly UIImage patternImage;
+
         CGColor cgColor;
+
+        UIColor(UIImage patternImage)
+            : this(0, 0, 0, 1)
+        {
+            this.patternImage = patternImage;
+        }
 
         public UIColor(nfloat red, nfloat green, nfloat blue, nfloat alpha)
         {
@@ -62,7 +70,12 @@ namespace UIKit
         /// </summary>
         public static UIColor FromRGB(int red, int green, int blue) => new UIColor(red / 255f, green / 255f, blue / 255f, 1);
 
-        public CGColor CGColor => cgColor ?? (cgColor = new CGColor((double)red, (double)green, (double)blue, (double)alpha));
+        /// <summary>
+        /// A colour that paints the image, repeated from the origin.
+        /// </summary>
+        public static UIColor FromPatternImage(UIImage image) => new UIColor(image);
+
+        public CGColor CGColor => cgColor ?? (cgColor = patternImage != null ? new CGColor(patternImage) : new CGColor((double)red, (double)green, (double)blue, (double)alpha));
 
         public void GetRGBA(out nfloat red, out nfloat green, out nfloat blue, out nfloat alpha)
         {
@@ -77,7 +90,7 @@ namespace UIKit
         /// <summary>
         /// Equal when all four components are equal.
         /// </summary>
-        public override bool Equals(object obj) => obj is UIColor other && other.red == red && other.green == green && other.blue == blue && other.alpha == alpha;
+        public override bool Equals(object obj) => obj is UIColor other && other.red == red && other.green == green && other.blue == blue && other.alpha == alpha && other.patternImage == patternImage;
 
         public override int GetHashCode() => HashCode.Combine(red, green, blue, alpha);
     }
@@ -846,8 +859,21 @@ namespace UIKit
         public UIDeviceOrientation Orientation => UIDeviceOrientation.Portrait;
     }
 
-    public class UIImage { }
-    public class UIApplication { }
+    /// <summary>
+    /// A bitmap image: its size and the drawing calls that painted it.
+    /// </summary>
+    public class UIImage
+    {
+        internal UIImage(CGContext context)
+        {
+            Size = context.Bounds.Size;
+            Commands = context.Commands.ToArray();
+        }
+
+        public CGSize Size { get; }
+
+        public DrawCommand[] Commands { get; }
+    }
 
     public struct UIEdgeInsets
     {
@@ -937,5 +963,17 @@ namespace UIKit
                 contexts.Pop();
             }
         }
+
+        /// <summary>
+        /// Makes a new recording context of the size (origin 0) the current context, until EndImageContext.
+        /// </summary>
+        public static void BeginImageContext(CGSize size) => PushContext(new CGContext(new CGRect(CGPoint.Empty, size)));
+
+        /// <summary>
+        /// An image of what is drawn so far in the current image context.
+        /// </summary>
+        public static UIImage GetImageFromCurrentImageContext() => new UIImage(GetCurrentContext());
+
+        public static void EndImageContext() => PopContext();
     }
 }

@@ -66,6 +66,26 @@ namespace BriteZo.iOS.Tests
             Assert.True(line.Visible);
             Assert.Same(column, clicked.Series);
         }
+        [Fact]
+        public void ALegendIconOfACustomGradientPaletteIsAPatternPaintedWithItsStops()
+        {
+            var gradient = new ChartGradientColor();
+            gradient.GradientStops.Add(new ChartGradientStop { Color = UIColor.Red, Offset = 0 });
+            gradient.GradientStops.Add(new ChartGradientStop { Color = UIColor.Green, Offset = 1 });
+            var column = Xy<FTColumnSeries>();
+            column.ColorModel.Palette = BriteZoColorPalette.Custom;
+            column.ColorModel.CustomGradientColors = new ChartGradientColorCollection { gradient };
+            var chart = NumericChart(column);
+            chart.Legend.Visible = true;
+
+            var icon = UIHost.Render(chart).Commands.Single(c => c.FillColor.PatternImage != null);
+
+            var painted = icon.FillColor.PatternImage.Commands.Single();
+            Assert.Equal("LinearGradient", painted.Kind);
+            Assert.Equal(new[] { UIColor.Red.CGColor, UIColor.Green.CGColor }, painted.Gradient.Colors);
+            Assert.Equal(icon.Rect.Size, icon.FillColor.PatternImage.Size);
+        }
+
         [Theory]
         [InlineData(false, 1)]
         [InlineData(true, 2)]
@@ -181,12 +201,13 @@ namespace BriteZo.iOS.Tests
         [Theory]
         [InlineData(true, 1, 7, new double[] { 1, 4 })]
         [InlineData(true, 8, 3, new double[] { 8, 5 })]
+        [InlineData(true, 151, 3, new double[] { 151, 120, 90, 59, 31 }, BriteZoDateTimeIntervalType.Months)]
         [InlineData(false, 10, 70, new double[] { 10, 40 })]
         [InlineData(false, 80, 10, new double[] { 80, 50, 20 })]
-        public void RepeatedStripLinesStepTowardsRepeatUntil(bool onDates, double start, double until, double[] starts)
+        public void RepeatedStripLinesStepTowardsRepeatUntil(bool onDates, double start, double until, double[] starts, BriteZoDateTimeIntervalType every = BriteZoDateTimeIntervalType.Days)
         {
             var chart = onDates
-                ? StripChart(new BriteZoDateTimeStripLine { Start = (NSDate)Jan1.AddDays(start), Width = 1, WidthType = BriteZoDateTimeIntervalType.Days, RepeatEvery = 3, RepeatEveryType = BriteZoDateTimeIntervalType.Days, RepeatUntil = (NSDate)Jan1.AddDays(until), BackgroundColor = UIColor.Red }, null)
+                ? StripChart(new BriteZoDateTimeStripLine { Start = (NSDate)Jan1.AddDays(start), Width = 1, WidthType = BriteZoDateTimeIntervalType.Days, RepeatEvery = every == BriteZoDateTimeIntervalType.Days ? 3 : 1, RepeatEveryType = every, RepeatUntil = (NSDate)Jan1.AddDays(until), BackgroundColor = UIColor.Red }, null)
                 : StripChart(null, new BriteZoNumericalStripLine { Start = start, Width = 10, RepeatEvery = 30, RepeatUntil = until, BackgroundColor = UIColor.Red });
 
             var fills = Fills(UIHost.Render(chart), UIColor.Red);
