@@ -6,7 +6,6 @@ namespace BriteZo.iOS
     {
         Top,
         Center,
-        Bottom,
-        None
+        Bottom
     }
 }

@@ -13,16 +13,6 @@ namespace BriteZo.iOS
         /// <summary>
         /// Keeps the data range as it is.
         /// </summary>
-        None,
-
-        /// <summary>
-        /// Rounds the ends out to whole intervals.
-        /// </summary>
-        Round,
-
-        /// <summary>
-        /// Rounds the ends out and adds one more interval on each side.
-        /// </summary>
-        Additional
+        None
     }
 }

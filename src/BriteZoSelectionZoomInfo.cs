@@ -1,4 +1,3 @@
-using CoreGraphics;
 using Foundation;
 
 namespace BriteZo.iOS
@@ -8,12 +7,5 @@ namespace BriteZo.iOS
     /// </summary>
     public class BriteZoSelectionZoomInfo : NSObject
     {
-        #region Properties
-
-        public BriteZoZoomPanState State { get; internal set; }
-
-        public CGRect SelectedRect { get; internal set; }
-
-        #endregion Properties
     }
 }

@@ -37,7 +37,7 @@ namespace BriteZo.iOS
         /// <summary>
         /// The points that the trackball shows now, one per series.
         /// </summary>
-        public IReadOnlyList<BriteZoPointInfo> PointInfos => pointInfos;
+        internal IReadOnlyList<BriteZoPointInfo> PointInfos => pointInfos;
 
         internal CGPoint LocationInChart { get; set; }
 

@@ -81,7 +81,7 @@ namespace BriteZo.iOS
         /// <summary>
         /// The coefficients of the last fit, lowest power first (a, b for the two-term fits).
         /// </summary>
-        public double[] Coefficients { get; private set; }
+        internal double[] Coefficients { get; private set; }
 
         internal FTCartesianSeries Series { get; set; }
 
@@ -92,7 +92,7 @@ namespace BriteZo.iOS
         /// <summary>
         /// The fitted value at x.
         /// </summary>
-        public double GetValue(double x)
+        internal double GetValue(double x)
         {
             if (Coefficients == null)
             {

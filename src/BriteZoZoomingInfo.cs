@@ -1,14 +1,9 @@
 namespace BriteZo.iOS
 {
     /// <summary>
-    /// Represents the zooming notify info class, which can cancel the zoom.
+    /// Represents the zooming notify info class.
     /// </summary>
     public class BriteZoZoomingInfo : BriteZoZoomInfo
     {
-        #region Properties
-
-        public bool Cancel { get; set; }
-
-        #endregion Properties
     }
 }

@@ -86,7 +86,7 @@ internal class CartesianAxisLabelsRenderer : ILayoutCalculator
         {
             var size = GetLabelSize(label);
             labelSizes.Add(size);
-            var bounds = LabelLayout.NeedToRotate ? GetRotatedSize(size, angle) : size;
+            var bounds = LabelLayout.NeedToRotate ? (SizeF)ChartUtils.GetRotatedSize(size, angle) : size;
             maxWidth = Math.Max(maxWidth, bounds.Width);
             maxHeight = Math.Max(maxHeight, bounds.Height);
         }
@@ -129,7 +129,7 @@ internal class CartesianAxisLabelsRenderer : ILayoutCalculator
         {
             var label = labels[i];
             var size = labelSizes[i];
-            var bounds = LabelLayout.NeedToRotate ? GetRotatedSize(size, angle) : size;
+            var bounds = LabelLayout.NeedToRotate ? (SizeF)ChartUtils.GetRotatedSize(size, angle) : size;
             var rect = GetLabelRect(label, size, bounds);
             LabelLayout.LabelsRect.Add(rect);
 
@@ -168,14 +168,6 @@ internal class CartesianAxisLabelsRenderer : ILayoutCalculator
         return new SizeF(
             (float)(textSize.Width + margin.Left + margin.Right + border),
             (float)(textSize.Height + margin.Top + margin.Bottom + border));
-    }
-
-    private static SizeF GetRotatedSize(SizeF size, float angle)
-    {
-        var radians = angle * Math.PI / 180;
-        var cos = Math.Abs(Math.Cos(radians));
-        var sin = Math.Abs(Math.Sin(radians));
-        return new SizeF((float)(size.Width * cos + size.Height * sin), (float)(size.Width * sin + size.Height * cos));
     }
 
     /// <summary>

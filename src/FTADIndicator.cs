@@ -55,11 +55,6 @@ namespace BriteZo.iOS
             return new[] { OpenValues, HighValues, LowValues, CloseValues, VolumeValues };
         }
 
-        internal override double GetDataPoint(int index)
-        {
-            return index >= 0 && YPoints != null && index < YPoints.Count ? YPoints[index] : double.NaN;
-        }
-
         protected override void GeneratePoints()
         {
             VolumeValues.Clear();

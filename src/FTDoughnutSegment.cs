@@ -375,7 +375,7 @@ namespace BriteZo.iOS
         /// <param name="start">The starting angle.</param>
         /// <param name="end">The ending angle.</param>
         /// <returns>A CGPath representing the pie slice.</returns>
-        internal override CGPath CreatePieSliceWithAngle(double start, double end)
+        internal CGPath CreatePieSliceWithAngle(double start, double end)
         {
             FTDoughnutSeries series = Series as FTDoughnutSeries;
             CGPoint center = (CGPoint)series.Center;
@@ -469,7 +469,7 @@ namespace BriteZo.iOS
         /// Draws a radial gradient within the segment of the doughnut chart.
         /// </summary>
         /// <param name="context">The CGContext object used for drawing.</param>
-        internal override void DrawRadialGradient(CGContext context)
+        internal void DrawRadialGradient(CGContext context)
         {
             // The gradient runs from the hole's edge out to Radius, both centred on the hole, so
             // the colour stops span the ring's thickness.

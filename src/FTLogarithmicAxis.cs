@@ -295,20 +295,6 @@ namespace BriteZo.iOS
             TickPositions.Add(value);
         }
 
-        private NSString GetLabelContent(double value)
-        {
-            if (LabelStyle?.LabelFormatter is NSNumberFormatter formatter)
-            {
-                var text = formatter.StringFromNumber(NSNumber.FromDouble(value));
-                if (text != null)
-                {
-                    return new NSString(text);
-                }
-            }
-
-            return new NSString(value.ToString());
-        }
-
         #endregion
     }
 }

@@ -53,11 +53,6 @@ namespace BriteZo.iOS
             return "MACD";
         }
 
-        internal override int GetPeriodValue()
-        {
-            return LongPeriod;
-        }
-
         protected override void GeneratePoints()
         {
             base.GeneratePoints();

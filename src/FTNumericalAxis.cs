@@ -151,9 +151,8 @@ namespace BriteZo.iOS
         }
 
         /// <summary>
-        /// Auto and Round move each free end out to a multiple of the interval, so 3..12 with
-        /// interval 2 becomes 2..12. Additional also adds one interval on each free side, giving
-        /// 0..14. Fixed Minimum/Maximum ends are kept.
+        /// Auto moves each free end out to a multiple of the interval, so 3..12 with interval 2
+        /// becomes 2..12. Fixed Minimum/Maximum ends are kept.
         /// </summary>
         protected override DoubleRange ApplyRangePadding(DoubleRange range, double interval)
         {
@@ -166,12 +165,6 @@ namespace BriteZo.iOS
             var end = range.End;
             var roundStart = Math.Floor(Math.Round(start / interval, RoundDecimals)) * interval;
             var roundEnd = Math.Ceiling(Math.Round(end / interval, RoundDecimals)) * interval;
-            if (RangePadding == BriteZoNumericalPadding.Additional)
-            {
-                roundStart -= interval;
-                roundEnd += interval;
-            }
-
             if (!double.IsNaN(ActualMinimum))
             {
                 roundStart = start;
@@ -275,24 +268,6 @@ namespace BriteZo.iOS
             }
 
             TickPositions.Add(value);
-        }
-
-        /// <summary>
-        /// The label style's number formatter formats the value; without one the shortest
-        /// round-trip text is used, so 2.5 shows as "2.5" and 10 as "10".
-        /// </summary>
-        internal NSString GetLabelContent(double value)
-        {
-            if (LabelStyle?.LabelFormatter is NSNumberFormatter formatter)
-            {
-                var text = formatter.StringFromNumber(NSNumber.FromDouble(value));
-                if (text != null)
-                {
-                    return new NSString(text);
-                }
-            }
-
-            return new NSString(value.ToString());
         }
 
         #endregion

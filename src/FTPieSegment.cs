@@ -95,24 +95,6 @@ namespace BriteZo.iOS
             return offset <= sweep ? Series.Segments.IndexOf(this) : -1;
         }
 
-        /// <summary>
-        /// The wedge from the centre between the angles, in radians.
-        /// </summary>
-        internal virtual CGPath CreatePieSliceWithAngle(double start, double end)
-        {
-            RectangleF bounds = SegmentBounds;
-            var center = new CGPoint(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);
-            var path = new CGPath();
-            path.MoveToPoint(center);
-            path.AddArc(center.X, center.Y, (nfloat)(bounds.Width / 2), (nfloat)start, (nfloat)end, false);
-            path.CloseSubpath();
-            return path;
-        }
-
-        internal virtual void DrawRadialGradient(CGContext context)
-        {
-        }
-
         internal override RectangleF SegmentBoundRect()
         {
             OnLayout();

@@ -43,17 +43,6 @@ namespace BriteZo.iOS
             return "RSI";
         }
 
-        internal override int GetPeriodValue()
-        {
-            return Period;
-        }
-
-        internal override double GetDataPoint(int index)
-        {
-            int at = index - Period;
-            return at >= 0 && YPoints != null && at < YPoints.Count ? YPoints[at] : double.NaN;
-        }
-
         protected override void GeneratePoints()
         {
             base.GeneratePoints();

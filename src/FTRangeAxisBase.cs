@@ -290,5 +290,23 @@ namespace BriteZo.iOS
 					tempPos = end;
 			}
 		}
+
+		/// <summary>
+		/// The label style's number formatter formats the value; without one the shortest
+		/// round-trip text is used, so 2.5 shows as "2.5" and 10 as "10".
+		/// </summary>
+		internal NSString GetLabelContent(double value)
+		{
+			if (LabelStyle?.LabelFormatter is NSNumberFormatter formatter)
+			{
+				var text = formatter.StringFromNumber(NSNumber.FromDouble(value));
+				if (text != null)
+				{
+					return new NSString(text);
+				}
+			}
+
+			return new NSString(value.ToString());
+		}
 	}
 }

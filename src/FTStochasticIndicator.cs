@@ -56,11 +56,6 @@ namespace BriteZo.iOS
             return "Stochastic";
         }
 
-        internal override int GetPeriodValue()
-        {
-            return Period;
-        }
-
         protected override void GeneratePoints()
         {
             base.GeneratePoints();

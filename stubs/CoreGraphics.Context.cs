@@ -97,11 +97,6 @@ namespace CoreGraphics
         /// <summary>The drawing calls in the order they were made.</summary>
         public List<DrawCommand> Commands { get; } = new List<DrawCommand>();
 
-        public bool ShouldAntialias
-        {
-            get { return state.Antialias; }
-        }
-
         /// <summary>The current path, with every point added so far mapped by the CTM.</summary>
         private CGPath CurrentPath
         {

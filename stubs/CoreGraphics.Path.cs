@@ -85,11 +85,6 @@ namespace CoreGraphics
             get { return elements.Count == 0; }
         }
 
-        public CGPoint CurrentPoint
-        {
-            get { return currentPoint; }
-        }
-
         /// <summary>Stroke width when this path is the outline of another one (0 otherwise).</summary>
         public nfloat StrokedWidth { get; private set; }
 

@@ -27,11 +27,6 @@ namespace CoreGraphics
             Ty = ty;
         }
 
-        public bool IsIdentity
-        {
-            get { return A == 1 && B == 0 && C == 0 && D == 1 && Tx == 0 && Ty == 0; }
-        }
-
         public static CGAffineTransform MakeIdentity()
         {
             return new CGAffineTransform(1, 0, 0, 1, 0, 0);

@@ -329,11 +329,6 @@ namespace CoreGraphics
             y += dy;
         }
 
-        public CGRect Inset(nfloat dx, nfloat dy)
-        {
-            return new CGRect(x + dx, y + dy, width - 2 * dx, height - 2 * dy);
-        }
-
         public static bool operator ==(CGRect l, CGRect r)
         {
             return l.x == r.x && l.y == r.y && l.width == r.width && l.height == r.height;

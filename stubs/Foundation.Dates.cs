@@ -32,8 +32,6 @@ namespace Foundation
         /// </summary>
         public static NSDate Now => new NSDate(VirtualNow ?? (DateTime.UtcNow - ReferenceDate).TotalSeconds);
 
-        public static NSDate FromTimeIntervalSinceReferenceDate(double secs) => new NSDate(secs);
-
         public static NSDate FromTimeIntervalSince1970(double secs) => new NSDate(secs - SecondsFrom1970To2001);
 
         public NSDate AddSeconds(double seconds) => new NSDate(SecondsSinceReferenceDate + seconds);

@@ -187,8 +187,6 @@ namespace Foundation
 
         public static NSValue FromCGSize(CGSize size) => new NSValue(size);
 
-        public CGRect CGRectValue => value is CGRect r ? r : default(CGRect);
-
         public override string ToString() => value?.ToString() ?? base.ToString();
     }
 

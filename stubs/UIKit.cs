@@ -44,8 +44,6 @@ namespace UIKit
 
         public static UIColor Clear { get; } = new UIColor(0, 0, 0, 0);
 
-        public static UIColor Cyan { get; } = new UIColor(0, 1, 1, 1);
-
         public static UIColor Gray { get; } = new UIColor((nfloat)0.5, (nfloat)0.5, (nfloat)0.5, 1);
 
         public static UIColor Green { get; } = new UIColor(0, 1, 0, 1);
@@ -914,8 +912,6 @@ namespace UIKit
         public static UIBezierPath Create() => new UIBezierPath();
 
         public void MoveTo(CGPoint point) => CGPath.MoveToPoint(point);
-
-        public void AddLineTo(CGPoint point) => CGPath.AddLineToPoint(point);
 
         public void AddArc(CGPoint center, nfloat radius, nfloat startAngle, nfloat endAngle, bool clockwise) => CGPath.AddArc(center.X, center.Y, radius, startAngle, endAngle, !clockwise);
 

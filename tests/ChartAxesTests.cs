@@ -184,24 +184,16 @@ namespace BriteZo.iOS.Tests
             Assert.Equal(4, after[1] / after[0], 1);
         }
 
-        [Fact]
-        public void ItemsSourceValuesAreReadThroughTheBindingPaths()
+        [Theory]
+        [InlineData("X", 2)]
+        [InlineData("Missing", 0)]
+        public void ASeriesIsDrawnOnlyWhenItsBindingPathNamesAPropertyOfItsItems(string xPath, int columns)
         {
-            var items = Points(("A", 5), ("B", 6));
-            var reflection = new FastReflection();
+            var column = new FTColumnSeries { ItemsSource = Points(("A", 5), ("B", 6)), XBindingPath = xPath, YBindingPath = "Y" };
 
-            Assert.True(reflection.SetPropertyName("Y", items[0]));
-            Assert.Equal(6.0, reflection.GetValue(items[1]));
-            Assert.False(reflection.SetPropertyName("Missing", items[0]));
-        }
+            var drawing = UIHost.Render(Chart(new FTCategoryAxis(), new FTNumericalAxis(), column));
 
-        [Fact]
-        public void DoubleRangeUnionSpansBothAndIgnoresEmpty()
-        {
-            Assert.Equal(new DoubleRange(1, 9), new DoubleRange(5, 9) + new DoubleRange(1, 3));
-            Assert.Equal(new DoubleRange(1, 3), DoubleRange.Empty + new DoubleRange(3, 1));
-            Assert.True(DoubleRange.Union(double.NaN).IsEmpty);
-            Assert.True(new DoubleRange(1, 3).Inside(3) && !new DoubleRange(1, 3).Inside(3.5));
+            Assert.Equal(columns, drawing.Commands.Count(c => c.Kind == "FillPath"));
         }
     }
 }

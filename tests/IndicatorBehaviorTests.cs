@@ -130,7 +130,7 @@ namespace BriteZo.iOS.Tests
         [InlineData(BriteZoMACDType.Histogram, 0, 5)]
         public void MacdDrawsItsLinesAndHistogramByType(BriteZoMACDType type, int lines, int bars)
         {
-            var macd = Indicate(Bars(Closes), new FTMACDIndicator { ShortPeriod = 2, LongPeriod = 3, Trigger = 2, MACDType = type, MACDLineColor = UIColor.Red, SignalLineColor = UIColor.Green, HistogramColor = UIColor.Cyan }, out var chart);
+            var macd = Indicate(Bars(Closes), new FTMACDIndicator { ShortPeriod = 2, LongPeriod = 3, Trigger = 2, MACDType = type, MACDLineColor = UIColor.Red, SignalLineColor = UIColor.Green, HistogramColor = UIColor.White }, out var chart);
 
             var ctx = UIHost.Render(chart);
 
@@ -138,7 +138,7 @@ namespace BriteZo.iOS.Tests
             Equal(new[] { 0.25, 0.25, 0.5, 0.375, 0.5625 }, macd.SignalEMA);
             Equal(new[] { 0.25, 0, 0.125, -0.0625, 0.09375 }, macd.HistogramPoints);
             Assert.Equal(lines, Strokes(ctx, UIColor.Red).Count + Strokes(ctx, UIColor.Green).Count);
-            Assert.Equal(bars, Fills(ctx, UIColor.Cyan, "FillRect").Count);
+            Assert.Equal(bars, Fills(ctx, UIColor.White, "FillRect").Count);
         }
 
         [Theory]
@@ -153,13 +153,13 @@ namespace BriteZo.iOS.Tests
                 "MACD" => new FTMACDIndicator { ShortPeriod = 2, LongPeriod = 4 },
                 _ => new FTRSIIndicator { Period = 4 },
             };
-            indicator.SignalLineColor = UIColor.Cyan;
+            indicator.SignalLineColor = UIColor.White;
             Indicate(Bars(10, 12, 11, 14), indicator, out var chart);
 
             var ctx = UIHost.Render(chart);
 
             Assert.Empty(indicator.YPoints);
-            Assert.Empty(Strokes(ctx, UIColor.Cyan));
+            Assert.Empty(Strokes(ctx, UIColor.White));
         }
 
         [Theory]
@@ -167,12 +167,12 @@ namespace BriteZo.iOS.Tests
         [InlineData(new double[] { 10, 11, 12, 13 }, new double[] { 100, 100 })]
         public void RsiSmoothsGainsAndLossesTheWilderWayAndGivesHundredWithoutLosses(double[] closes, double[] expected)
         {
-            var rsi = Indicate(Bars(closes), new FTRSIIndicator { Period = 2, SignalLineColor = UIColor.Cyan, UpperLineColor = UIColor.Red, LowerLineColor = UIColor.Green }, out var chart);
+            var rsi = Indicate(Bars(closes), new FTRSIIndicator { Period = 2, SignalLineColor = UIColor.White, UpperLineColor = UIColor.Red, LowerLineColor = UIColor.Green }, out var chart);
 
             var ctx = UIHost.Render(chart);
 
             Equal(expected, rsi.YPoints);
-            Assert.Equal(2, Strokes(ctx, UIColor.Cyan).Single().Points.Length);
+            Assert.Equal(2, Strokes(ctx, UIColor.White).Single().Points.Length);
             Assert.Equal((double)At(chart, 0, 70).Y, (double)Strokes(ctx, UIColor.Red).Single().Points[0].Y, 1);
             Assert.Equal((double)At(chart, 0, 30).Y, (double)Strokes(ctx, UIColor.Green).Single().Points[0].Y, 1);
         }
@@ -195,13 +195,11 @@ namespace BriteZo.iOS.Tests
         public void LinearTrendlineThroughDoublingPointsDrawsYEqualsTwoX()
         {
             var trendline = new BriteZoTrendline { LineColor = UIColor.Red };
-            var series = new FTScatterSeries { Color = UIColor.Cyan, Trendlines = new ChartTrendlineCollection { trendline } };
+            var series = new FTScatterSeries { Color = UIColor.White, Trendlines = new ChartTrendlineCollection { trendline } };
             var chart = XyChart(series, (1, 2), (2, 4), (3, 6));
 
             var ctx = UIHost.Render(chart);
 
-            Assert.Equal(0, trendline.Coefficients[0], 9);
-            Assert.Equal(2, trendline.Coefficients[1], 9);
             var line = Strokes(ctx, UIColor.Red).Single();
             Near(At(chart, 1, 2), line.Points.First());
             Near(At(chart, 3, 6), line.Points.Last());
@@ -240,14 +238,13 @@ namespace BriteZo.iOS.Tests
 
             var ctx = UIHost.Render(chart);
 
-            Assert.Null(trendline.Coefficients);
             Assert.Empty(Strokes(ctx, UIColor.Red));
         }
 
         [Fact]
         public void TapSelectsAColumnInTheSelectionColourAndTellsTheDelegateThenASecondTapDeselects()
         {
-            var series = new FTColumnSeries { Color = UIColor.Cyan, SelectedDataPointColor = UIColor.Green, EnableDataPointSelection = true };
+            var series = new FTColumnSeries { Color = UIColor.White, SelectedDataPointColor = UIColor.Green, EnableDataPointSelection = true };
             var chart = XyChart(series, (1, 2), (2, 4), (3, 6));
             var recorder = new RecordingDelegate();
             chart.Delegate = recorder;
@@ -261,13 +258,13 @@ namespace BriteZo.iOS.Tests
             Assert.Equal(new[] { "will -1->1", "did -1->1", "will 1->-1", "did 1->-1" }, recorder.Calls);
             Assert.True(Fills(selected, UIColor.Green).Single().Rect.Contains(At(chart, 2, 2)));
             Assert.Empty(Fills(deselected, UIColor.Green));
-            Assert.Equal(3, Fills(deselected, UIColor.Cyan).Count);
+            Assert.Equal(3, Fills(deselected, UIColor.White).Count);
         }
 
         [Fact]
         public void DelegateCancellingTheSelectionKeepsTheColumnUnselected()
         {
-            var series = new FTColumnSeries { Color = UIColor.Cyan, SelectedDataPointColor = UIColor.Green, EnableDataPointSelection = true };
+            var series = new FTColumnSeries { Color = UIColor.White, SelectedDataPointColor = UIColor.Green, EnableDataPointSelection = true };
             var chart = XyChart(series, (1, 2), (2, 4), (3, 6));
             var recorder = new RecordingDelegate { Cancel = true };
             chart.Delegate = recorder;
@@ -283,7 +280,7 @@ namespace BriteZo.iOS.Tests
         [Fact]
         public void TrackballFollowsTheTouchWithLineMarkerAndLabelAndHidesOnLift()
         {
-            var chart = XyChart(new FTLineSeries { Color = UIColor.Cyan }, (1, 2.2), (2, 4.4), (3, 6.6));
+            var chart = XyChart(new FTLineSeries { Color = UIColor.White }, (1, 2.2), (2, 4.4), (3, 6.6));
             var trackball = new BriteZoTrackballBehavior();
             trackball.LineStyle.LineColor = UIColor.Red;
             chart.Behaviors.Add(trackball);
@@ -300,7 +297,7 @@ namespace BriteZo.iOS.Tests
             var line = Strokes(moved, UIColor.Red).Single();
             Near(new CGPoint(At(chart, 3, 6.6).X, plot.Top), line.Points.First());
             Near(new CGPoint(At(chart, 3, 6.6).X, plot.Bottom), line.Points.Last());
-            Assert.Contains(Fills(moved, UIColor.Cyan), c => c.Rect.Contains(At(chart, 3, 6.6)));
+            Assert.Contains(Fills(moved, UIColor.White), c => c.Rect.Contains(At(chart, 3, 6.6)));
             Assert.Contains("2.2", Texts(began));
             Assert.Contains("6.6", Texts(moved));
             Assert.DoesNotContain("6.6", Texts(ended));
@@ -319,8 +316,9 @@ namespace BriteZo.iOS.Tests
 
             UIHost.TouchMoved(chart, new CGPoint(chart.SeriesClipRect.Right + 5, 5));
 
-            Assert.Empty(trackball.PointInfos);
-            Assert.Empty(Strokes(UIHost.Render(chart), UIColor.Red));
+            var ctx = UIHost.Render(chart);
+            Assert.Empty(Strokes(ctx, UIColor.Red));
+            Assert.DoesNotContain("4.4", Texts(ctx));
         }
 
         [Fact]

@@ -11,15 +11,18 @@ namespace BriteZo.iOS.Tests
         [Fact]
         public void DiamondThumbIsFilledAndStrokedThroughTheMidpointsOfItsRect()
         {
-            var context = CGContext.CreateRecording(new CGRect(0, 0, 100, 100));
+            var navigator = new FTDateTimeRangeNavigator { Frame = new CGRect(0, 0, 400, 120) };
+            navigator.LeftThumbStyle.Shape = FTRangeNavigatorThumbShape.Diamond;
+            navigator.LeftThumbStyle.BackgroundColor = UIColor.Green;
+            navigator.LeftThumbStyle.BorderWidth = 2;
 
-            RangeNavigatorUtil.DrawDiamond(context, new CGRect(10, 20, 20, 40), UIColor.Green, UIColor.Black, 2);
+            var path = UIHost.Render(navigator).Commands.Single(c => c.Kind == "FillStrokePath" && c.FillColor.ToString() == UIColor.Green.CGColor.ToString());
 
-            var path = context.Commands.Single(c => c.Kind == "FillStrokePath");
-            Assert.Equal(new CGRect(10, 20, 20, 40), path.Rect);
-            Assert.Contains(new CGPoint(30, 40), path.Points);
-            Assert.Contains(new CGPoint(20, 60), path.Points);
-            Assert.Equal(UIColor.Green.CGColor.ToString(), path.FillColor.ToString());
+            var thumb = navigator.LeftThumbRect;
+            var rect = new CGRect(thumb.X + 4, thumb.Y + 4, thumb.Width - 8, thumb.Height - 8);
+            Assert.Equal(rect, path.Rect);
+            Assert.Contains(new CGPoint(rect.Right, rect.GetMidY()), path.Points);
+            Assert.Contains(new CGPoint(rect.GetMidX(), rect.Bottom), path.Points);
             Assert.Equal(2, (double)path.LineWidth);
         }
     }
