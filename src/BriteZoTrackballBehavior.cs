@@ -159,12 +159,40 @@ namespace BriteZo.iOS
                 return CGRect.Empty;
             }
 
-            UIFont font = LabelStyle.Font ?? UIFont.SystemFontOfSize(11);
-            CGSize size = new NSString(pointInfo.Label ?? string.Empty).GetSizeUsingAttributes(new UIStringAttributes { Font = font });
-            UIEdgeInsets margin = LabelStyle.Margin;
-            nfloat width = size.Width + margin.Left + margin.Right;
-            nfloat height = size.Height + margin.Top + margin.Bottom;
-            return new CGRect((nfloat)pointInfo.X + MarkerStyle.Width, (nfloat)pointInfo.Y - height - MarkerStyle.Height, width, height);
+            CGSize size = LabelSize(LabelStyle, pointInfo.Label);
+            return new CGRect((nfloat)pointInfo.X + MarkerStyle.Width, (nfloat)pointInfo.Y - size.Height - MarkerStyle.Height, size.Width, size.Height);
+        }
+
+        /// <summary>
+        /// The size of a label: its text's size in the style's font grown by the style's margin.
+        /// </summary>
+        private static CGSize LabelSize(BriteZoTrackballLabelStyle style, string label)
+        {
+            UIFont font = style.Font ?? UIFont.SystemFontOfSize(11);
+            CGSize size = new NSString(label ?? string.Empty).GetSizeUsingAttributes(new UIStringAttributes { Font = font });
+            UIEdgeInsets margin = style.Margin;
+            return new CGSize(size.Width + margin.Left + margin.Right, size.Height + margin.Top + margin.Bottom);
+        }
+
+        /// <summary>
+        /// Draws a label's background, border and text in the frame, with the style's colours; the point's
+        /// colour stands in for a missing background.
+        /// </summary>
+        private static void DrawLabel(CGContext context, CGRect frame, BriteZoTrackballLabelStyle style, string label, UIColor pointColor)
+        {
+            context.SetFillColor((style.BackgroundColor ?? pointColor ?? UIColor.Black).CGColor);
+            context.FillRect(frame);
+            if (style.BorderColor != null && style.BorderWidth > 0)
+            {
+                context.SetStrokeColor(style.BorderColor.CGColor);
+                context.SetLineWidth(style.BorderWidth);
+                context.AddRect(frame);
+                context.StrokePath();
+            }
+
+            UIEdgeInsets margin = style.Margin;
+            UIColor textColor = style.Color ?? ChartUtils.ContrastColor(style.BackgroundColor ?? pointColor);
+            new NSString(label ?? string.Empty).DrawString(new CGPoint(frame.X + margin.Left, frame.Y + margin.Top), new UIStringAttributes { Font = style.Font, ForegroundColor = textColor });
         }
 
         /// <summary>
@@ -178,20 +206,7 @@ namespace BriteZo.iOS
                 return;
             }
 
-            CGRect frame = ContentFrameWithPointInfo(pointInfo);
-            context.SetFillColor((LabelStyle.BackgroundColor ?? pointInfo.Color ?? UIColor.Black).CGColor);
-            context.FillRect(frame);
-            if (LabelStyle.BorderColor != null && LabelStyle.BorderWidth > 0)
-            {
-                context.SetStrokeColor(LabelStyle.BorderColor.CGColor);
-                context.SetLineWidth(LabelStyle.BorderWidth);
-                context.AddRect(frame);
-                context.StrokePath();
-            }
-
-            UIEdgeInsets margin = LabelStyle.Margin;
-            UIColor textColor = LabelStyle.Color ?? ChartUtils.ContrastColor(LabelStyle.BackgroundColor ?? pointInfo.Color);
-            new NSString(pointInfo.Label ?? string.Empty).DrawString(new CGPoint(frame.X + margin.Left, frame.Y + margin.Top), new UIStringAttributes { Font = LabelStyle.Font, ForegroundColor = textColor });
+            DrawLabel(context, ContentFrameWithPointInfo(pointInfo), LabelStyle, pointInfo.Label, pointInfo.Color);
         }
 
         public override void DrawInContext(CGContext context)
@@ -298,25 +313,11 @@ namespace BriteZo.iOS
         private void DrawAxisLabel(CGContext context, BriteZoPointInfo info)
         {
             var style = (BriteZoTrackballAxisLabelStyle)info.LabelStyle;
-            CGSize size = new NSString(info.Label ?? string.Empty).GetSizeUsingAttributes(new UIStringAttributes { Font = style.Font });
-            UIEdgeInsets margin = style.Margin;
-            nfloat width = size.Width + margin.Left + margin.Right;
-            nfloat height = size.Height + margin.Top + margin.Bottom;
+            CGSize size = LabelSize(style, info.Label);
             nfloat shift = style.LabelAlignment == BriteZoAlignment.Near ? -0.5f : style.LabelAlignment == BriteZoAlignment.Far ? 0.5f : 0;
             bool vertical = style.Axis.IsVertical;
-            var frame = new CGRect((nfloat)info.X - width / 2 + (vertical ? 0 : shift * width), (nfloat)info.Y - height / 2 - (vertical ? shift * height : 0), width, height);
-            context.SetFillColor((style.BackgroundColor ?? UIColor.Black).CGColor);
-            context.FillRect(frame);
-            if (style.BorderColor != null && style.BorderWidth > 0)
-            {
-                context.SetStrokeColor(style.BorderColor.CGColor);
-                context.SetLineWidth(style.BorderWidth);
-                context.AddRect(frame);
-                context.StrokePath();
-            }
-
-            UIColor textColor = style.Color ?? ChartUtils.ContrastColor(style.BackgroundColor);
-            new NSString(info.Label ?? string.Empty).DrawString(new CGPoint(frame.X + margin.Left, frame.Y + margin.Top), new UIStringAttributes { Font = style.Font, ForegroundColor = textColor });
+            var frame = new CGRect((nfloat)info.X - size.Width / 2 + (vertical ? 0 : shift * size.Width), (nfloat)info.Y - size.Height / 2 - (vertical ? shift * size.Height : 0), size.Width, size.Height);
+            DrawLabel(context, frame, style, info.Label, null);
         }
 
         private string FormatLabel(double value)

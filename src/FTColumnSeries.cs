@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using CoreAnimation;
-using Foundation;
 
 namespace BriteZo.iOS
 {
@@ -137,34 +136,7 @@ namespace BriteZo.iOS
 
         protected internal override CAAnimation AnimationForSegment(BriteZoSegment segment)
         {
-            return GrowAnimation(this, segment, base.AnimationForSegment(segment));
-        }
-
-        /// <summary>
-        /// The grow of a column, bar or range bar, as a range column series gives it: the segment's
-        /// layer scales from 0 to 1 along the value direction. A base-class animation is kept.
-        /// </summary>
-        internal static CAAnimation GrowAnimation(FTSeries series, BriteZoSegment segment, CAAnimation animation)
-        {
-            if (segment == null || !segment.EnableAnimation || animation != null)
-            {
-                return animation;
-            }
-
-            var transformAnimation = CABasicAnimation.FromKeyPath(series.IsActualTransposed ? "transform.scale.x" : "transform.scale.y");
-            transformAnimation.TimingFunction = CAMediaTimingFunction.FromName(CAMediaTimingFunction.Linear);
-            transformAnimation.From = NSNumber.FromDouble(0.0f);
-            transformAnimation.To = NSNumber.FromDouble(1.0f);
-            transformAnimation.Duration = segment.AnimationDuration;
-            transformAnimation.FillMode = (string)CAFillMode.Both;
-            return new CAAnimationGroup()
-            {
-                Animations = new CAAnimation[] { transformAnimation },
-                TimingFunction = CAMediaTimingFunction.FromName(CAMediaTimingFunction.EaseInEaseOut),
-                RemovedOnCompletion = false,
-                FillMode = (string)CAFillMode.Both,
-                Duration = segment.AnimationDuration
-            };
+            return FTRangeColumnSeries.GrowAnimation(this, segment, base.AnimationForSegment(segment));
         }
 
         /// <summary>

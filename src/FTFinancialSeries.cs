@@ -138,7 +138,7 @@ namespace BriteZo.iOS
 
         protected internal override CAAnimation AnimationForSegment(BriteZoSegment segment)
         {
-            return FTColumnSeries.GrowAnimation(this, segment, base.AnimationForSegment(segment));
+            return FTRangeColumnSeries.GrowAnimation(this, segment, base.AnimationForSegment(segment));
         }
 
         protected override void OnBindingPathChanged()

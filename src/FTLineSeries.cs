@@ -103,50 +103,9 @@ namespace BriteZo.iOS
             return new FTLineSegment();
         }
 
-        /// <summary>
-        /// Reveals the line as a stacking line series does: the segment's layer, over the whole
-        /// series layer, grows from zero width left to right (from the right on an inversed x axis;
-        /// its height from the top or bottom when transposed).
-        /// </summary>
         protected internal override CAAnimation AnimationForSegment(BriteZoSegment segment)
         {
-            if (segment == null)
-                return null;
-
-            var animation = base.AnimationForSegment(segment);
-            if (animation != null || !segment.EnableAnimation)
-                return animation;
-
-            CGSize size = (CGSize)segment.SegmentBounds.Size;
-            var layer = segment.ActualAnimationLayer;
-            layer.AnchorPoint = new CGPoint(0, 0);
-            layer.Position = new CGPoint(0, 0);
-            var keyPath = new NSString("bounds.size.width");
-            NSObject from = NSObject.FromObject(0), to = NSObject.FromObject(size.Width);
-            if (IsActualTransposed && ActualXAxis.Inversed)
-            {
-                keyPath = new NSString("bounds.size.height");
-                to = NSObject.FromObject(size.Height);
-            }
-            else if (IsActualTransposed || ActualXAxis.Inversed)
-            {
-                // Anchored at the bottom (transposed) or right (inversed) edge, the bounds grow
-                // from a zero-height or zero-width rectangle there.
-                layer.AnchorPoint = IsActualTransposed ? new CGPoint(0, 1) : new CGPoint(1, 0);
-                layer.Position = IsActualTransposed ? new CGPoint(0, size.Height) : new CGPoint(size.Width, 0);
-                keyPath = new NSString("bounds");
-                from = NSObject.FromObject(IsActualTransposed ? new CGRect(0, size.Height, size.Width, 0) : new CGRect(size.Width, 0, 0, size.Height));
-                to = NSObject.FromObject(new CGRect(0, 0, size.Width, size.Height));
-            }
-
-            var reveal = CABasicAnimation.FromKeyPath(keyPath);
-            reveal.Duration = segment.AnimationDuration;
-            reveal.From = from;
-            reveal.To = to;
-            reveal.RemovedOnCompletion = false;
-            reveal.FillMode = CAFillMode.Both;
-            reveal.TimingFunction = CAMediaTimingFunction.FromName(CAMediaTimingFunction.EaseInEaseOut);
-            return reveal;
+            return FTStackingLineSeries.RevealAnimation(this, segment, base.AnimationForSegment(segment));
         }
 
         /// <summary>

@@ -276,11 +276,19 @@ namespace BriteZo.iOS
 
 		protected internal override CAAnimation AnimationForSegment(BriteZoSegment segment)
 		{
+			return GrowAnimation(this, segment, base.AnimationForSegment(segment));
+		}
+
+		/// <summary>
+		/// The grow of a column or bar, which column, bar, histogram, waterfall and financial series share:
+		/// the segment's layer scales from 0 to 1 along the value direction. A base-class animation is kept.
+		/// </summary>
+		internal static CAAnimation GrowAnimation(FTSeries series, BriteZoSegment segment, CAAnimation animation)
+		{
 			if (segment == null)
 			{
 				return null;
 			}
-			var animation = base.AnimationForSegment(segment);
 			// A null segment, a disabled segment or a base-class animation returns early, so this
 			// scale animation is only a fallback.
 			if (!segment.EnableAnimation || animation != null)
@@ -289,7 +297,7 @@ namespace BriteZo.iOS
 			}
 			// Bars grow along their value direction: y scale normally, x scale when transposed.
 			var type = "transform.scale.y";
-			if (IsActualTransposed)
+			if (series.IsActualTransposed)
 			{
 				type = "transform.scale.x";
 			}

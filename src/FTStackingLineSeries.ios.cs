@@ -305,11 +305,19 @@ namespace BriteZo.iOS
         /// <returns>The animation for the segment, or null when the segment is not animated.</returns>
         internal protected override CAAnimation AnimationForSegment(BriteZoSegment segment)
         {
+            return RevealAnimation(this, segment, base.AnimationForSegment(segment));
+        }
+
+        /// <summary>
+        /// The reveal of a line, which stacking line and line series share: the segment's layer, over the
+        /// whole series layer, grows from zero width left to right. A base-class animation is kept.
+        /// </summary>
+        internal static CAAnimation RevealAnimation(FTSeries series, BriteZoSegment segment, CAAnimation animation)
+        {
             if (segment == null)
                 return null;
 
             // An animation from the base class takes priority over the reveal built here.
-            var animation = base.AnimationForSegment(segment);
             if (animation != null)
                 return animation;
 
@@ -327,9 +335,9 @@ namespace BriteZo.iOS
             var widthValue = NSObject.FromObject(size.Width);
             var zeroValue = NSObject.FromObject(0);
 
-            var xAxisInverse = ActualXAxis.Inversed;
+            var xAxisInverse = series.ActualXAxis.Inversed;
 
-            if (IsActualTransposed)
+            if (series.IsActualTransposed)
             {
                 // Transposed with an inversed x-axis: the height grows from 0 at the top edge
                 // instead.
