@@ -1601,27 +1601,6 @@ namespace BriteZo.iOS
         {
             base.TouchesMoved(touches, evt);
             this.TouchMove(ChartUtils.GetTouchPoint(touches), touches, evt);
-            if (this.Annotations != null)
-            {
-                foreach (ChartAnnotation annotation in this.Annotations.Reverse())
-                {
-                    if (annotation.IsTouchDown)
-                    {
-                        annotation.TouchMove(touches, evt);
-                        break;
-                    }
-                }
-            }
-
-            if (this.Behaviors == null)
-            {
-                return;
-            }
-
-            foreach (BriteZoBehavior behavior in this.Behaviors)
-            {
-                behavior.TouchesMoved(touches, evt);
-            }
         }
 
         /// <summary>
