@@ -322,7 +322,7 @@ namespace BriteZo.iOS
         {
             this.XValue = valueX;
             this.YValue = null;
-            this.Size = open;
+            this.Size = null;
             this.Open = open;
             this.High = high;
             this.Low = low;
