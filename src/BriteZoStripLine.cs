@@ -542,6 +542,7 @@ namespace BriteZo.iOS
 
             var range = Axis.VisibleRange;
             this.StripRects.Clear();
+            this.StripStartArray.Clear();
 
             if (range.IsEmpty || !this.Visible)
             {
@@ -955,6 +956,8 @@ namespace BriteZo.iOS
                 context.ClosePath();
                 context.DrawPath(CGPathDrawingMode.FillStroke);
             }
+
+            context.RestoreState();
         }
 
         /// <summary>
@@ -1075,7 +1078,7 @@ namespace BriteZo.iOS
             float outerRadius = (float)(centerPosition.Y - rect.Y);
             float innerRadius = (float)((centerPosition.Y - rect.Y) - (rect.Size.Height));
             var startAngle = 0f;
-            var endAngle = 360f;
+            var endAngle = (float)(2 * Math.PI);
 
             if (this.BorderDashes != null)
             {
@@ -1132,12 +1135,12 @@ namespace BriteZo.iOS
                 context.AddArc(centerPosition.X, centerPosition.Y, outerRadius, startAngle, endAngle, false);
                 context.AddArc(centerPosition.X, centerPosition.Y, innerRadius, endAngle, startAngle, true);
                 context.ClosePath();
-                context.DrawPath(CGPathDrawingMode.FillStroke);
+                context.DrawPath(CGPathDrawingMode.Fill);
                 context.SetStrokeColor(this.StrokeColor.CGColor);
-                context.AddArc(centerPosition.X, centerPosition.Y, outerRadius, 0, 360, false);
+                context.AddArc(centerPosition.X, centerPosition.Y, outerRadius, startAngle, endAngle, false);
                 context.StrokePath();
                 context.SetStrokeColor(this.StrokeColor.CGColor);
-                context.AddArc(centerPosition.X, centerPosition.Y, innerRadius, 0, 360, false);
+                context.AddArc(centerPosition.X, centerPosition.Y, innerRadius, startAngle, endAngle, false);
                 context.StrokePath();
             }
 
