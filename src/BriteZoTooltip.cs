@@ -35,9 +35,11 @@ namespace BriteZo.iOS
 			get { return _customView; }
 			set
 			{
+				if (_customView != null && _customView != value && _customView.Superview == this)
+					_customView.RemoveFromSuperview();
 				_customView = value;
-				// A null view or one already added is not added again; setting a new view leaves
-				// the previous one as a subview.
+				// A null view or one already added is not added again; setting a new view removes
+				// the previous one from this tooltip.
 				if (_customView == null || Subviews.Contains(_customView))
 					return;
 
