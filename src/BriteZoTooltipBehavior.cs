@@ -1421,8 +1421,8 @@ namespace BriteZo.iOS
                         }
                         else
                         {
-                            nfloat diff = (nfloat)(tooltipFrame.Y + tooltipFrame.Height - clipRect.Y);
-                            tooltipFrame.Y = tooltipFrame.Y + diff;
+                            nfloat diff = (nfloat)(tooltipFrame.Y + tooltipFrame.Height - (clipRect.Y + clipRect.Height));
+                            tooltipFrame.Y = tooltipFrame.Y - diff;
                         }
                     }
                     else if (!clipRect.Contains((float)tooltipFrame.X, (float)tooltipFrame.Y))
@@ -2120,7 +2120,7 @@ namespace BriteZo.iOS
                                         rect.Width = rect.Width + viewInChart.PointerLength / 2;
                                     }
                                 }
-                                else if (seriesRect.X + seriesRect.Width > rect.X + rect.Width)
+                                else if (seriesRect.X + seriesRect.Width < rect.X + rect.Width)
                                 {
                                     rect.X = ActualPreferredLocation.X - rect.Width;
                                     if (Chart.TooltipView is BriteZoTooltip)
