@@ -61,7 +61,8 @@ namespace BriteZo.iOS
                     (chart as BriteZo).AddTapGesture();
                 }
 
-                this.AddAnnotationView(this.chart);
+                if (this.visible)
+                    this.AddAnnotationView(this.chart);
             }
         }
 
