@@ -118,14 +118,17 @@ namespace BriteZo.iOS
                     axis.ArrangeRect = axis.IsCrossedAxis() ? new RectangleF(0, top, width, height) : 
                                            new RectangleF(rightPosition, top, width, height);
 
-                    isLeft = false;
+                    if (!axis.IsCrossedAxis())
+                    {
+                        isLeft = false;
+                    }
                 }
                 else
                 {
                     // The first right axis starts InsidePadding inside the plot, so its inside
                     // labels or ticks overlap the series area. For example, width 300, desired
                     // width 40 and padding 10 give right = 30 and a rect spanning 260..300.
-                    leftPosition -= isOpposedVertical ? axis.InsidePadding : 0;
+                    leftPosition -= (isOpposedVertical && !axis.IsCrossedAxis()) ? axis.InsidePadding : 0;
                     size = axis.ComputedDesiredSize;
                     var width = size.Width;
                     size = axis.ComputedDesiredSize;
@@ -139,7 +142,10 @@ namespace BriteZo.iOS
                         leftPosition += width;
                     }
 
-                    isOpposedVertical = false;
+                    if (!axis.IsCrossedAxis())
+                    {
+                        isOpposedVertical = false;
+                    }
                 }
             }
 
@@ -161,13 +167,16 @@ namespace BriteZo.iOS
                     axis.ArrangeRect = axis.IsCrossedAxis() ? new RectangleF(left, 0, width, height) : 
                                            new RectangleF(left, topPosition, width, height);
 
-                    isOpposedHorizontal = false;
+                    if (!axis.IsCrossedAxis())
+                    {
+                        isOpposedHorizontal = false;
+                    }
                 }
                 else
                 {
                     // The first bottom axis is shifted up by its InsidePadding for the same reason
                     // as the first right axis.
-                    bottomPosition -= isBottom ? axis.InsidePadding : 0;
+                    bottomPosition -= (isBottom && !axis.IsCrossedAxis()) ? axis.InsidePadding : 0;
                     size = axis.ComputedDesiredSize;
                     var width = size.Width;
                     size = axis.ComputedDesiredSize;
@@ -181,7 +190,10 @@ namespace BriteZo.iOS
                         bottomPosition += height;
                     }
 
-                    isBottom = false;
+                    if (!axis.IsCrossedAxis())
+                    {
+                        isBottom = false;
+                    }
                 }
             }
         }
