@@ -275,14 +275,14 @@ partial class DrawingContext : Drawing
 				Context.Clip();
 				segment.ApplyGradientColors(Context);
 				Context.RestoreState();
-				// The gradient outline is drawn only when the paint has a stroke. It uses
-				// FillStroke with the fill colour, which paints the fill over the gradient.
+				// The gradient outline is drawn only when the paint has a stroke, with a clear
+				// fill so the gradient stays visible.
 				if (chartSegmentPaint.Stroke is not null)
 				{
 					Context.SaveState();
 					Context.SetStrokeColor(strokeColor.CGColor);
 					Context.SetLineWidth(strokeWidth);
-					Context.SetFillColor(fillColor.CGColor);
+					Context.SetFillColor(UIColor.Clear.CGColor);
 					Context.MoveTo(rect.GetMinX(), rect.GetMaxY());
 					Context.AddLineToPoint(rect.GetMidX(), rect.GetMinY());
 					Context.AddLineToPoint(rect.GetMaxX(), rect.GetMaxY());
@@ -350,7 +350,7 @@ partial class DrawingContext : Drawing
 					Context.SaveState();
 					Context.SetStrokeColor(strokeColor.CGColor);
 					Context.SetLineWidth(strokeWidth);
-					Context.SetFillColor(fillColor.CGColor);
+					Context.SetFillColor(UIColor.Clear.CGColor);
 					Context.MoveTo(rect.GetMinX(), rect.GetMinY());
 					Context.AddLineToPoint(rect.GetMaxX(), rect.GetMinY());
 					Context.AddLineToPoint(rect.GetMidX(), rect.GetMaxY());
@@ -420,7 +420,7 @@ partial class DrawingContext : Drawing
 					Context.SaveState();
 					Context.SetStrokeColor(strokeColor.CGColor);
 					Context.SetLineWidth(strokeWidth);
-					Context.SetFillColor(fillColor.CGColor);
+					Context.SetFillColor(UIColor.Clear.CGColor);
 					Context.MoveTo(rect.GetMidX(), +rect.GetMinY());
 					Context.AddLineToPoint(rect.GetMaxX(), rect.GetMidY());
 					Context.AddLineToPoint(rect.GetMidX(), rect.GetMaxY());
@@ -505,7 +505,7 @@ partial class DrawingContext : Drawing
 					Context.SaveState();
 					Context.SetStrokeColor(strokeColor.CGColor);
 					Context.SetLineWidth(strokeWidth);
-					Context.SetFillColor(fillColor.CGColor);
+					Context.SetFillColor(UIColor.Clear.CGColor);
 					Context.MoveTo(rect.GetMidX() + rect.Width / 5, rect.GetMinY());
 					Context.AddLineToPoint(rect.GetMidX() + rect.Width / 5, rect.GetMidY() - rect.Height / 5);
 					Context.AddLineToPoint(rect.GetMaxX(), rect.GetMidY() - rect.Height / 5);

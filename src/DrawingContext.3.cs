@@ -58,7 +58,7 @@ namespace BriteZo.iOS
                             this.Context.SaveState();
                             this.Context.SetStrokeColor(strokeColor.CGColor);
                             this.Context.SetLineWidth(strokeWidth);
-                            this.Context.SetFillColor(fillColor.CGColor);
+                            this.Context.SetFillColor(UIColor.Clear.CGColor);
                             // The path was consumed by Clip, so it must be rebuilt point for point
                             // before it can be stroked. Keep these points identical to the ones
                             // above.
@@ -145,7 +145,7 @@ namespace BriteZo.iOS
                             this.Context.SaveState();
                             this.Context.SetStrokeColor(strokeColor.CGColor);
                             this.Context.SetLineWidth(strokeWidth);
-                            this.Context.SetFillColor(fillColor.CGColor);
+                            this.Context.SetFillColor(UIColor.Clear.CGColor);
                             // The path is rebuilt because Clip consumed it. These points must
                             // match the first outline.
                             this.Context.MoveTo(bounds.GetMidX(), bounds.GetMinY());
@@ -221,7 +221,7 @@ namespace BriteZo.iOS
                             this.Context.SaveState();
                             this.Context.SetStrokeColor(strokeColor.CGColor);
                             this.Context.SetLineWidth(strokeWidth);
-                            this.Context.SetFillColor(fillColor.CGColor);
+                            this.Context.SetFillColor(UIColor.Clear.CGColor);
                             // The path is rebuilt because Clip cleared it. These points must match
                             // the first outline.
                             this.Context.MoveTo(bounds.GetMidX(), bounds.GetMinY());
