@@ -156,7 +156,7 @@ namespace BriteZo.iOS
             // band between the upper and lower curves.
             Context.AddCurveToPoint(bottom, y, right + 3, y + 2, right + 1, y - 1);
             Context.AddCurveToPoint(right + 1, y - 1, right, middle + 1, right - 2, y - 1);
-            Context.AddCurveToPoint(right - 2, y - 1, right - 3, bottom + 2, left, y);
+            Context.AddCurveToPoint(right - 2, y - 1, right - 3, y + 2, left, y);
             Context.AddLineToPoint(left, y);
             Context.DrawPath(CGPathDrawingMode.FillStroke);
             Context.RestoreState();
