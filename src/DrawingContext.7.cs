@@ -210,7 +210,7 @@ namespace BriteZo.iOS
 		{
 			// The tip is pulled half a point toward the label, likely to keep the tip inside the
 			// stroke. The same applies in the other three callout shapes.
-			connectorPoint.Y = connectorPoint.Y - 0.5f;
+			connectorPoint.Y = connectorPoint.Y + 0.5f;
 			ctx.SaveState();
 			ctx.SetStrokeColor(borderColor.CGColor);
 			ctx.SetLineWidth(borderWidth);
