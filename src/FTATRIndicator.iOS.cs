@@ -39,8 +39,8 @@ namespace BriteZo.iOS
             // otherwise Period - 1. Indices before the window or past the computed points give
             // NaN.
             var period = Period <= 0 ? 1 : Period - 1;
-            if (index - period < 0 || YPoints.Count <= index - period + 1) return double.NaN;
-            return YPoints[index - period + 1];
+            if (index - period < 0 || YPoints.Count <= index - period) return double.NaN;
+            return YPoints[index - period];
         }
 
         public override string ToString()
@@ -67,6 +67,7 @@ namespace BriteZo.iOS
 
             // A Period of 1 gives a window of 0, so no points are produced.
             var period = Period <= 0 ? 1 : Period - 1;
+            if (DataCount <= period) return;
             var xVal = GetXValues();
             var highValues = (HighValues as List<double>).ToArray();
             var lowValues = (LowValues as List<double>).ToArray();
