@@ -1960,8 +1960,7 @@ namespace BriteZo.iOS
 		}
 
 		/// <summary>
-		/// The strip line is only pointed at this axis and redrawn. It is not added to
-		/// ChartStripLines here.
+		/// The strip line is pointed at this axis, added to ChartStripLines and redrawn.
 		/// </summary>
 		public virtual void AddStripLine(BriteZoStripLine stripLine)
 		{
@@ -1969,6 +1968,8 @@ namespace BriteZo.iOS
 				return;
 
 			stripLine.Axis = this;
+			if (!ChartStripLines.Contains(stripLine))
+				ChartStripLines.Add(stripLine);
 			if (Chart == null)
 				return;
 
