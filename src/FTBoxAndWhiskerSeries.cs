@@ -1353,7 +1353,7 @@ public class FTBoxAndWhiskerSeries : FTXyDataSeries
 				{
 					if (IsActualTransposed)
 					{
-						finalX = finalX + labelSize.Height / 1 - padding - strokeBy2;
+						finalX = finalX + labelSize.Height / 1 + padding + strokeBy2;
 					}
 					else
 					{
@@ -1526,7 +1526,14 @@ public class FTBoxAndWhiskerSeries : FTXyDataSeries
 				{
 					YCollection.Insert(index, yObj);
 				}
-				ActualData.Add(value);
+				if (replace && (ActualData.Count > index))
+				{
+					ActualData[index] = value;
+				}
+				else
+				{
+					ActualData.Insert(index, value);
+				}
 				DataCount = xValues.Count;
 				break;
 			case ChartValueType.DateTime:
@@ -1549,7 +1556,14 @@ public class FTBoxAndWhiskerSeries : FTXyDataSeries
 				{
 					YCollection.Insert(index, yObj);
 				}
-				ActualData.Add(value);
+				if (replace && (ActualData.Count > index))
+				{
+					ActualData[index] = value;
+				}
+				else
+				{
+					ActualData.Insert(index, value);
+				}
 				DataCount = dtValues.Count;
 				break;
 			case ChartValueType.String:
@@ -1572,7 +1586,14 @@ public class FTBoxAndWhiskerSeries : FTXyDataSeries
 				{
 					YCollection.Insert(index, yObj);
 				}
-				ActualData.Add(value);
+				if (replace && (ActualData.Count > index))
+				{
+					ActualData[index] = value;
+				}
+				else
+				{
+					ActualData.Insert(index, value);
+				}
 				DataCount = stringValues.Count;
 				break;
 			default:
@@ -1641,11 +1662,11 @@ public class FTBoxAndWhiskerSeries : FTXyDataSeries
             || LowerQuartileValues == null
             || MedianValues == null
             || (TooltipDataPointIndex < 0)
-            || (TooltipDataPointIndex > MaximumValues.Count)
-            || (TooltipDataPointIndex > MinimumValues.Count)
-            || (TooltipDataPointIndex > UpperQuartileValues.Count)
-            || (TooltipDataPointIndex > LowerQuartileValues.Count)
-            || (TooltipDataPointIndex > MedianValues.Count)
+            || (TooltipDataPointIndex >= MaximumValues.Count)
+            || (TooltipDataPointIndex >= MinimumValues.Count)
+            || (TooltipDataPointIndex >= UpperQuartileValues.Count)
+            || (TooltipDataPointIndex >= LowerQuartileValues.Count)
+            || (TooltipDataPointIndex >= MedianValues.Count)
            )
         {
             return NSString.Empty;
