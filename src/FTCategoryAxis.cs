@@ -200,7 +200,7 @@ namespace BriteZo.iOS
                         {
                             if (chartLabelStyle.LabelFormatter != null)
                             {
-                                var result = ChartUtils.GetString(val, this.Chart, this.LabelStyle.LabelFormatter, this.ActualSeries);
+                                var result = ChartUtils.GetString(val, this.Chart, chartLabelStyle.LabelFormatter, this.ActualSeries);
                                 chartLabel.LabelContent = result;
                             }
                         }
