@@ -567,7 +567,7 @@ namespace BriteZo.iOS
                 label.ActualLabelStyle = (label.LabelStyle == null) ? DataMarker.LabelStyle : label.LabelStyle;
                 label.Label = GetDataMarkerLabelContent(yValue, SumOfYValues(), label);
                 label.Index = i;
-                label.Data = ActualData[label.Index];
+                label.Data = (!double.IsNaN(GroupTo) && GroupToDataPoints != null) ? GroupToDataPoints[label.Index] : ActualData[label.Index];
                 // An explicit connector stroke colour wins; otherwise the segment fill colour is
                 // used when UseSeriesPalette is set, else the same empty stroke colour.
                 label.ConnectorLineColor = !ChartColor.IsEmpty(connectorLineStyle.StrokeColor) ? connectorLineStyle.StrokeColor : DataMarker.UseSeriesPalette ? GetFillColor(i) : connectorLineStyle.StrokeColor;
