@@ -59,7 +59,7 @@ namespace BriteZo.iOS
         public override void OnLayout()
         {
             base.OnLayout();
-            if (double.IsNaN(YValue) || Series.EnableTooltip)
+            if (double.IsNaN(YValue))
                 return;
             UpdatePosition();
         }
@@ -106,7 +106,7 @@ namespace BriteZo.iOS
                 // Flat caps need no cap geometry; the point passed along sits on the inner hole's
                 // circle at the slice start. It uses Width for the Y offset too, which relies on
                 // the bounds being square.
-                tooltipRadius = (float)doughnutSeries.DoughnutCoefficient * (Math.Min(currentBounds.Width, currentBounds.Height) / 2);
+                tooltipRadius = Math.Min(currentBounds.Width, currentBounds.Height) / 2;
                 tooltipX = (float)(currentBounds.X + currentBounds.Width / 2 + tooltipRadius * Math.Cos(StartAngle * ChartMath.DegressToPI));
                 tooltipY = (float)(currentBounds.Y + currentBounds.Width / 2 + tooltipRadius * Math.Sin(StartAngle * ChartMath.DegressToPI));
                 drawing.DrawDoughnutPath(actualBounds, currentBounds, Paint, segmentStartAngle, segmentEndAngle, tooltipX, tooltipY);
