@@ -571,7 +571,7 @@ namespace BriteZo.iOS
 			var sign = isStartPostition ? 1 : -1;
 			// Deviation is the angle taken up by half the label at the ring's mid radius. For the
 			// OutsideExtended case the sign flips, so Inner and Outer move the other way.
-			var deviation = ChartUtils.CalculateAngleDeviation((float) ((segment.InnerRadius + segment.OuterRingRadius) / 2), labelSize / 2, 360);
+			var deviation = ChartUtils.CalculateAngleDeviation((float) ((segment.InnerRingRadius + segment.OuterRingRadius) / 2), labelSize / 2, 360);
 
 			switch (autoPosition)
 			{
