@@ -87,7 +87,7 @@ namespace BriteZo.iOS
 			}
 
 			// With Period 9 the weight is 2 / 10 = 0.2.
-			weightMultiplier = 2 / (Period + 1f);
+			weightMultiplier = 2 / (currentPeriod + 1f);
 
 			for (int i = 0; i < currentPeriod; i++)
 			{
