@@ -191,12 +191,12 @@ namespace BriteZo.iOS
                 }
             }
 
-            // Accepted points are appended one step late, so the last data point is added here; if
+            // Accepted points are appended one step late, so the pending point is added here; if
             // all six of six points were accepted, five are in the list at this point and the
             // sixth is added.
             if (fastScatterPlottingPoints.Count != count)
             {
-                fastScatterPlottingPoints.Add(new CGPoint(Series.TransformToVisibleX(XValues[count - 1], YValues[count - 1]), Series.TransformToVisibleY(XValues[count - 1], YValues[count - 1])));
+                fastScatterPlottingPoints.Add(new CGPoint(preXPos, preYPos));
             }
         }
 
