@@ -258,8 +258,12 @@ namespace BriteZo.iOS
             // Each of the three drawn lines is tested, using the series stroke width as the
             // tolerance around the line.
             var isHighToLow = BriteZoSegment.IsRectContains(CenterHigh, HighPointY, CenterLow, LowPointY, x, y, Series.StrokeWidth) ? true : false;
-            var isOpenToHigh = BriteZoSegment.IsRectContains(OpenPointX, OpenPointY, CenterHigh, OpenPointY, x, y, Series.StrokeWidth);
-            var isLowToClose = BriteZoSegment.IsRectContains(CenterLow, ClosePointY, ClosePointX, ClosePointY, x, y, Series.StrokeWidth);
+            var isOpenToHigh = Series.IsActualTransposed
+                ? BriteZoSegment.IsRectContains(OpenPointX, OpenPointY, OpenPointX, HighPointY, x, y, Series.StrokeWidth)
+                : BriteZoSegment.IsRectContains(OpenPointX, OpenPointY, CenterHigh, OpenPointY, x, y, Series.StrokeWidth);
+            var isLowToClose = Series.IsActualTransposed
+                ? BriteZoSegment.IsRectContains(ClosePointX, HighPointY, ClosePointX, ClosePointY, x, y, Series.StrokeWidth)
+                : BriteZoSegment.IsRectContains(CenterLow, ClosePointY, ClosePointX, ClosePointY, x, y, Series.StrokeWidth);
             if (isHighToLow || isOpenToHigh || isLowToClose)
             {
                 // A hit returns this segment's position in Series.Segments, and a miss returns -1.

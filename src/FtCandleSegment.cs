@@ -178,7 +178,7 @@ namespace BriteZo.iOS
             }
             // A hit counts on the wick line widened by the stroke width, or anywhere inside the
             // body rectangle.
-            if (BriteZoSegment.IsRectContains(CenterPointX, HighPointY, CenterPointX, LowPointY, x, y, Series.StrokeWidth) |
+            if ((Series.IsActualTransposed ? BriteZoSegment.IsRectContains(CenterLow, LowPointY, CenterHigh, LowPointY, x, y, Series.StrokeWidth) : BriteZoSegment.IsRectContains(CenterPointX, HighPointY, CenterPointX, LowPointY, x, y, Series.StrokeWidth)) |
                 BriteZoSegment.IsRectContains(minValue, minPoint, maxValue, maxPoint, x, y))
                 return Series.Segments.IndexOf(this);
             return -1;
