@@ -171,12 +171,12 @@ public class FTRangeAreaSegment : BriteZoSegment
             // Only the last segment appends its low edge to the end stroke.
             if ((j == count - 1 && totalSegmentCounts == 1) || lastSegment == this)
             {
-                this.EndStrokePoints.Add((float)(value + (x == 0 ? offset : -offset)));
+                this.EndStrokePoints.Add(value);
                 this.EndStrokePoints.Add(yValue);
             }
         }
 
-        this.StartStrokePoints.Add((float)(firstPointX + (this.XValues[0] == 0 ? offset : -offset)));
+        this.StartStrokePoints.Add(firstPointX);
         this.StartStrokePoints.Add(firstPointY);
     }
 
