@@ -244,6 +244,7 @@ namespace BriteZo.iOS
 
                 if (!double.IsNaN(low))
                 {
+                    xAxisValue = TransformToVisibleX(xVal, low);
                     var yAxisValue = TransformToVisibleY(xVal, low);
                     bounds = new CGRect(xAxisValue - diameter / 2, yAxisValue - diameter / 2, diameter, diameter);
                     if (bounds.Contains(hitPoint))
