@@ -129,7 +129,7 @@ namespace BriteZo.iOS
 			if (!Series.IsMultipleYPathRequired)
 			{
 				var yrange = Series.ActualYAxis.VisibleRange;
-				var value = (yrange.End - Math.Abs(yrange.Start)) / 2;
+				var value = (yrange.End + yrange.Start) / 2;
 				var averageYValues = (Top + Bottom) / 2;
 				Top += value - averageYValues;
 				Bottom += value - averageYValues;

@@ -192,7 +192,7 @@ namespace BriteZo.iOS
 		{
 			var offset = 0;
 			var yRange = ActualYAxis.VisibleRange;
-			var value = (yRange.End - Math.Abs(yRange.Start)) / 2;
+			var value = (yRange.End + yRange.Start) / 2;
 			var xValueByPosition = High == null ? LowValues[index] : HighValues[index];
 			var averageYValue = (xValueByPosition + offset) / 2;
 			return xValueByPosition + (value - averageYValue);
