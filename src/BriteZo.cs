@@ -1119,7 +1119,7 @@ namespace BriteZo.iOS
                 }
                 else
                 {
-                    item.Label = series.GetActualXValue(index).ToString();
+                    item.Label = series.GetActualXValue(index)?.ToString() ?? string.Empty;
                 }
 
                 // Clamping keeps data-point items packed when grouped points were skipped: with

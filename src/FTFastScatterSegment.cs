@@ -70,9 +70,9 @@ namespace BriteZo.iOS
             float width = (float)series.ScatterWidth * ChartBase.Density;
             float height = (float)series.ScatterHeight * ChartBase.Density;
             Paint.EnableAntiAliasing = series.EnableAntiAliasing;
-            // The selection highlight applies only when selection is enabled and an index is
-            // selected; -1 means no selection.
-            bool isSelectedDataPoint = Series.EnableDataPointSelection && Series.SelectedDataPointIndex > -1;
+            // The selection highlight applies only when selection is enabled and an index within
+            // the data is selected; -1 means no selection.
+            bool isSelectedDataPoint = Series.EnableDataPointSelection && Series.SelectedDataPointIndex > -1 && Series.SelectedDataPointIndex < XValues.Count;
             // All markers share one size, so an empty rectangle at the first point means none can
             // be drawn and the loop stops.
             for (int j = 0; j < fastScatterPlottingPoints.Count; j++)

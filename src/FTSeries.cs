@@ -860,7 +860,7 @@ namespace BriteZo.iOS
 
         internal object GetActualXValue(int index)
         {
-            if (index > this.DataCount)
+            if (index >= this.DataCount)
             {
                 return null;
             }
@@ -2283,7 +2283,7 @@ namespace BriteZo.iOS
                 }
             }
 
-            this.HookPropertyChangedEvent(this.ListenPropertyChange);
+            this.HookOrUnhookPropertyChangedEvent();
         }
 
         /// <summary>
@@ -3968,6 +3968,8 @@ namespace BriteZo.iOS
                 this.SegmentsCreated = false;
 
                 this.UpdateArea();
+                this.isUpdateStarted = false;
+                this.UpdateStartedIndex = -1;
             }
             else if (this.isNotificationSuspended)
             {
@@ -4155,13 +4157,13 @@ namespace BriteZo.iOS
                 }
             }
 
-            if (this is FTAccumulationSeries || chart.Legend.HasDataPointBasedLegend(this))
+            if (chart != null && (this is FTAccumulationSeries || chart.Legend.HasDataPointBasedLegend(this)))
             {
                 chart.RequiredLegendRefresh = true;
             }
 
             this.InvalidateSideBySideSeries();
-            chart.SetNeedsLayout();
+            chart?.SetNeedsLayout();
             this.SeriesRenderer.SetNeedsDisplay();
             this.SeriesDataMarkerRenderer.SetNeedsDisplay();
         }
@@ -4973,7 +4975,7 @@ namespace BriteZo.iOS
 
                 if (this is FTAccumulationSeries || legend.HasDataPointBasedLegend(this))
                 {
-                    if (this.ActualSelectedDataPointIndex > -1)
+                    if (this.ActualSelectedDataPointIndex > -1 && this.ActualSelectedDataPointIndex < chart.LegendItems.Count)
                     {
                         // Per-point legend items are taken to line up with point indexes.
                         chart.UpdateLegendItem(chart.LegendItems[this.ActualSelectedDataPointIndex]);
@@ -5060,7 +5062,7 @@ namespace BriteZo.iOS
         {
             if (this.IsIndividualSegment())
             {
-                if (this.SelectedDataPointColor == null || this.Segments.Count <= 0 || index < 0)
+                if (this.SelectedDataPointColor == null || this.Segments.Count <= 0 || index < 0 || index >= this.Segments.Count)
                 {
                     return;
                 }
