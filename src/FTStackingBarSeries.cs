@@ -164,9 +164,9 @@ using Foundation;
                             var xValue = xValues[xValueIndex];
 
                             // Reusing segment while data updating/resfreshing.
-                            if (i < this.Segments.Count && this.Segments[i] is FTBarSegment)
+                            if (groupIndex < this.Segments.Count && this.Segments[groupIndex] is FTBarSegment)
                             {
-                                FTBarSegment segment = (FTBarSegment)this.Segments[i];
+                                FTBarSegment segment = (FTBarSegment)this.Segments[groupIndex];
                                 // Segment data order: left edge, right edge, top, bottom, x
                                 // centre. For example, x 2 with side-by-side Start -0.4 and End
                                 // 0.4 gives edges 1.6 and 2.4.
