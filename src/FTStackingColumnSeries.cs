@@ -151,9 +151,9 @@ using Foundation;
                             var xValue = xValues[xValueIndex];
 
                             // Reusing segment while data updating/resfreshing.
-                            if (i < this.Segments.Count && this.Segments[i] is FTColumnSegment)
+                            if (groupIndex < this.Segments.Count && this.Segments[groupIndex] is FTColumnSegment)
                             {
-                                FTColumnSegment segment = (FTColumnSegment)this.Segments[i];
+                                FTColumnSegment segment = (FTColumnSegment)this.Segments[groupIndex];
                                 // Data order: left edge, right edge, top, bottom, x centre.
                                 segment.SetData(new[]
                                 {
