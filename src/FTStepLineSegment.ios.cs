@@ -79,11 +79,11 @@ namespace BriteZo.iOS
             // coordinates from an earlier layout.
             X1 = X2 = Y1 = Y2 = X3 = Y3 = float.NaN;
 
-            // Skipped only when both ends fall outside the visible range widened to whole numbers,
-            // e.g. 2.3..5.7 becomes 2..6.
+            // Skipped only when both ends fall on the same side outside the visible range widened to
+            // whole numbers, e.g. 2.3..5.7 becomes 2..6.
             if (X1Pos < xmin || X1Pos > xmax)
             {
-                if (X2Pos < xmin || X2Pos > xmax)
+                if ((X1Pos < xmin && X2Pos < xmin) || (X1Pos > xmax && X2Pos > xmax))
                     return;
             }
 
