@@ -831,7 +831,7 @@ namespace BriteZo.iOS
             FTHistogramSeries fTHistogramSeries = this as FTHistogramSeries;
             if (fTHistogramSeries != null)
             {
-                if (fTHistogramSeries.YDatas.Count >= TooltipDataPointIndex)
+                if (fTHistogramSeries.YDatas.Count > TooltipDataPointIndex)
                 {
                     double yVal = fTHistogramSeries.YDatas[TooltipDataPointIndex];
                     // A histogram reports its bin's YDatas value; without a formatter,
@@ -841,7 +841,7 @@ namespace BriteZo.iOS
             }
             else
             {
-                if (YValues.Count >= TooltipDataPointIndex)
+                if (YValues.Count > TooltipDataPointIndex)
                 {
                     double yVal = YValues[TooltipDataPointIndex];
                     var label = formatter != null ? formatter.StringFromNumber(new NSNumber(yVal)) : yVal.ToString();
