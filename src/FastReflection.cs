@@ -114,18 +114,21 @@ namespace BriteZo.iOS
 		protected abstract TValue Create(TKey key);
 
 		/// <summary>
-		/// Lookups go through without a lock first, and on a miss the entry is re-checked under a
-		/// lock on the key, so each key is created once per lock holder.
+		/// Lookups go through a lock on the cache first, and on a miss the entry is re-checked under
+		/// the same lock, so each key is created once.
 		/// </summary>
 		public TValue Get(TKey key)
 		{
 			TValue value = default;
-			if (cache.TryGetValue(key, out value))
+			lock (cache)
 			{
-				return value;
+				if (cache.TryGetValue(key, out value))
+				{
+					return value;
+				}
 			}
 
-			lock (key)
+			lock (cache)
 			{
 				if (!cache.TryGetValue(key, out value))
 				{
