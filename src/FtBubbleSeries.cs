@@ -184,13 +184,13 @@ namespace BriteZo.iOS
             if (XValues == null || SizeValues.Count == 0)
                 return;
 
-            // max is the largest raw size, not the largest absolute size, and it is the divisor
+            // max is the largest absolute size, and it is the divisor
             // for every radius.
-            var max = SizeValues[0];
+            var max = Math.Abs(SizeValues[0]);
             for (int i = 0; i < SizeValues.Count; i++)
             {
-                if (SizeValues[i] > max)
-                    max = SizeValues[i];
+                if (Math.Abs(SizeValues[i]) > max)
+                    max = Math.Abs(SizeValues[i]);
             }
 
             // This is the radius span in pixels: MinimumRadius 10, MaximumRadius 30 and Density 2
