@@ -89,17 +89,17 @@ namespace BriteZo.iOS
                 High = Low;
                 Low = high;
             }
-            // High is raised to Close if it is below Close, otherwise to Open if it is below Open.
+            // High is raised to the larger of Open and Close if it is below that value.
             // For example, open 10, high 9, low 5 and close 11 give high 11.
-            High = High < Close ? Close : High < Open ? Open : High;
+            High = Math.Max(High, Math.Max(Open, Close));
             double close = Close;
             if (Low > High)
             {
                 High = Low;
                 Low = close;
             }
-            // Low is lowered in the same way, checking Open first and then Close.
-            Low = Low > Open ? Open : Low > Close ? Close : Low;
+            // Low is lowered in the same way, to the smaller of Open and Close.
+            Low = Math.Min(Low, Math.Min(Open, Close));
          
             // CenterPointX equals CenterLow and is used as the wick's X in hit testing.
             CenterPointX = CenterLow = Series.TransformToVisibleX(CenterX, Low);
