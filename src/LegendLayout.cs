@@ -36,12 +36,14 @@ namespace BriteZo.iOS
                 return layoutAttributes;
             }
 
-            // Each element's attributes are rebuilt through the base per-item layout, one for each
-            // element the base returned for the rect.
+            // Each cell's attributes are rebuilt through this per-item layout, one for each
+            // element the base returned for the rect; other elements are kept as returned.
             var newLayoutAttributes = new UICollectionViewLayoutAttributes[layoutAttributes.Length];
             for (var i = 0; i < layoutAttributes.Length; i++)
             {
-                newLayoutAttributes[i] = base.LayoutAttributesForItem(layoutAttributes[i].IndexPath);
+                newLayoutAttributes[i] = layoutAttributes[i].RepresentedElementCategory == UICollectionElementCategory.Cell
+                    ? this.LayoutAttributesForItem(layoutAttributes[i].IndexPath)
+                    : layoutAttributes[i];
             }
 
             return newLayoutAttributes;
@@ -85,9 +87,8 @@ namespace BriteZo.iOS
 
             // layout attributes для предыдущей ячейки
             var previousIndexPath = NSIndexPath.FromItemSection(indexPath.Item - 1, indexPath.Section);
-            // The previous frame comes from the base layout, not this override, so it is its
-            // default position, not the left-aligned one.
-            var previousFrame = base.LayoutAttributesForItem(previousIndexPath).Frame;
+            // The previous frame comes from this override, so it is the left-aligned position.
+            var previousFrame = this.LayoutAttributesForItem(previousIndexPath).Frame;
             var previousFrameRightPoint = (float)(previousFrame.X + previousFrame.Width);
 
             var currentFrame = cellLayoutAttributes.Frame;

@@ -56,9 +56,18 @@ namespace UIKit
         }
     }
 
+    public enum UICollectionElementCategory
+    {
+        Cell,
+        SupplementaryView,
+        DecorationView
+    }
+
     public class UICollectionViewLayoutAttributes : NSObject
     {
         public NSIndexPath IndexPath { get; set; }
+
+        public UICollectionElementCategory RepresentedElementCategory { get; set; }
 
         public CGRect Frame { get; set; }
 
