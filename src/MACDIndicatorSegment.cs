@@ -199,10 +199,11 @@ namespace BriteZo.iOS
             int candleCount = (macdIndicator.LongPeriod <= 0 ? 1 : macdIndicator.LongPeriod) + (macdIndicator.Trigger <= 0 ? 1 : macdIndicator.Trigger) - 2;
             int drawCount = macdIndicator.DataCount - candleCount;
             var rect = macdIndicator.Chart.ActualSeriesClipRect;
-            // The clip width is shared evenly among the drawn bars, and 20% of each slot is left
-            // empty on each side. For example, a width of 300 and 60 bars give slots of 5 with a
-            // gap of 1 per side, so each bar is 3 wide.
-            var candleWidth = (double)rect.Width / drawCount;
+            // The clip length along the categories (its height when transposed) is shared evenly
+            // among the drawn bars, and 20% of each slot is left empty on each side. For example,
+            // a width of 300 and 60 bars give slots of 5 with a gap of 1 per side, so each bar is
+            // 3 wide.
+            var candleWidth = (double)(macdIndicator.IsTransposed() ? rect.Height : rect.Width) / drawCount;
             var gap = candleWidth * 20 / 100;
             bool isTransposed = macdIndicator.IsTransposed();
             var xAxis = macdIndicator.GetActualXAxis();
@@ -224,10 +225,10 @@ namespace BriteZo.iOS
                     {
                         // When transposed, categories run along the y axis and values along the x
                         // axis. Each bar spans from its value to the zero line.
-                        candleX = (float)yAxis.ValueToPoint(xValues[i]) + (float)gap;
-                        candleY = (float)xAxis.ValueToPoint(macdIndicator.HistogramPoints[j]);
-                        candleX1 = candleX + (float)((double)candleWidth - 2.0 * gap);
-                        candleY1 = (float)xAxis.ValueToPoint(0);
+                        candleY = (float)xAxis.ValueToPoint(xValues[i]) + (float)gap;
+                        candleX = (float)yAxis.ValueToPoint(macdIndicator.HistogramPoints[j]);
+                        candleY1 = candleY + (float)((double)candleWidth - 2.0 * gap);
+                        candleX1 = (float)yAxis.ValueToPoint(0);
 
                     }
                     else

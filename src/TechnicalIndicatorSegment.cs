@@ -86,8 +86,8 @@ namespace BriteZo.iOS
         {
             FTTechnicalIndicator indicator = this.Series as FTTechnicalIndicator;
             bool isLinePath = false;
-            FTAxis xAxis = indicator.GetActualXAxis();
-            FTAxis yAxis = indicator.GetActualYAxis();
+            FTAxis xAxis = indicator.IsTransposed() ? indicator.GetActualYAxis() : indicator.GetActualXAxis();
+            FTAxis yAxis = indicator.IsTransposed() ? indicator.GetActualXAxis() : indicator.GetActualYAxis();
 
             // Saving state keeps this line's width and colour from affecting later drawing on the
             // same context.
@@ -116,8 +116,8 @@ namespace BriteZo.iOS
         {
             FTTechnicalIndicator indicator = this.Series as FTTechnicalIndicator;
             bool isLinePath = false;
-            FTAxis xAxis = indicator.GetActualXAxis();
-            FTAxis yAxis = indicator.GetActualYAxis();
+            FTAxis xAxis = indicator.IsTransposed() ? indicator.GetActualYAxis() : indicator.GetActualXAxis();
+            FTAxis yAxis = indicator.IsTransposed() ? indicator.GetActualXAxis() : indicator.GetActualYAxis();
             CGPath path = new CGPath();
             for (var i = 0; i < xPoints.Count; i++)
             {
