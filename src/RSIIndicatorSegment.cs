@@ -84,6 +84,8 @@ namespace BriteZo.iOS
       Drawing drawing)
         {
             FTRSIIndicator rsiIndicator = this.Series as FTRSIIndicator;
+            if (!rsiIndicator.Visible)
+                return;
             CGContext ctx = (drawing as DrawingContext).Context;
             bool transpose = rsiIndicator.IsTransposed();
             FTAxis axis = rsiIndicator.GetActualYAxis();

@@ -142,6 +142,8 @@ namespace BriteZo.iOS
         internal override void OnDraw(Drawing drawing)
         {
             FTStochasticIndicator stochasticIndicator = this.Series as FTStochasticIndicator;
+            if (!stochasticIndicator.Visible)
+                return;
             var ctx = (drawing as DrawingContext).Context;
             bool isTransposed = stochasticIndicator.IsTransposed();
             FTAxis axis = stochasticIndicator.GetActualYAxis();
