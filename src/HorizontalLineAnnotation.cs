@@ -353,8 +353,8 @@ namespace BriteZo.iOS
         {
             if (this.CoordinateUnit == ChartCoordinateUnit.Pixels)
             {
-                // In pixel units nothing is drawn unless both X ends and both Y values are set.
-                if ((X1 == null) || (X2 == null) || double.IsNaN(Y1) || double.IsNaN(Y2))
+                // In pixel units nothing is drawn unless both X ends and Y1 are set.
+                if ((X1 == null) || (X2 == null) || double.IsNaN(Y1))
                 {
                     return;
                 }

@@ -226,7 +226,7 @@ public class VerticalLineAnnotation: LineAnnotation
             else if (xAxis is FTDateTimeCategoryAxis)
             {
                 AxisLabel = ((FTDateTimeCategoryAxis) xAxis).GetLabelContent(
-                    (int) X1,
+                    (int) ChartUtils.ObjectToDouble(X1),
                     (NSDateFormatter) AxisLabelStyle.LabelFormatter).ToString();
             }
             else
@@ -403,8 +403,8 @@ public class VerticalLineAnnotation: LineAnnotation
 
     internal protected override void Draw(CGContext context)
     {
-        // In pixel mode, both X values and both Y values must be set before anything is drawn.
-        if(CoordinateUnit == ChartCoordinateUnit.Pixels && (X1 == null || X2 == null || double.IsNaN(Y1) || double.IsNaN(Y2)))
+        // In pixel mode, X1 and both Y values must be set before anything is drawn.
+        if(CoordinateUnit == ChartCoordinateUnit.Pixels && (X1 == null || double.IsNaN(Y1) || double.IsNaN(Y2)))
         {
             return;
         }
