@@ -44,6 +44,11 @@ public class ViewAnnotation: ChartAnnotation
                 return;
             }
 
+            if (view != null && view.Superview == AnnotationView)
+            {
+                view.RemoveFromSuperview();
+            }
+
             view = value;
             UpdateAnnotation();
         }
