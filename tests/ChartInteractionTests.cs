@@ -220,6 +220,58 @@ namespace BriteZo.iOS.Tests
             Assert.Equal(expected.Select(v => Math.Round(v, 1)), actual.Select(v => Math.Round(v, 1)));
         }
 
+        [Fact]
+        public void PolarStripLineRedrawsAtItsNewStartWithEverySavedStateRestored()
+        {
+            var chart = new global::BriteZo.iOS.BriteZo { Frame = new CGRect(0, 0, 400, 300), PrimaryAxis = new FTNumericalAxis(), SecondaryAxis = new FTNumericalAxis() };
+            var strip = new BriteZoNumericalStripLine { Start = 1, Width = 1, BackgroundColor = UIColor.Green };
+            ((FTNumericalAxis)chart.PrimaryAxis).StripLines.Add(strip);
+            chart.Series.Add(new FTPolarSeries { ItemsSource = Points(), XBindingPath = "X", YBindingPath = "Y" });
+            var before = Fills(UIHost.Render(chart), UIColor.Green).Single();
+
+            strip.Start = 40;
+            var ctx = UIHost.Render(chart);
+
+            Assert.NotEqual(before, Fills(ctx, UIColor.Green).Single());
+            Assert.Equal(ctx.Commands.Count(c => c.Kind == "SaveState"), ctx.Commands.Count(c => c.Kind == "RestoreState"));
+        }
+
+        class MoveCounter : BriteZoBehavior
+        {
+            public int Moves;
+
+            public override void TouchesMoved(NSSet touches, UIEvent uiEvent) => Moves++;
+        }
+
+        [Fact]
+        public void BehaviorsHearEachFingerMoveOnce()
+        {
+            var counter = new MoveCounter();
+            var chart = NumericChart(Xy<FTLineSeries>());
+            chart.Behaviors.Add(counter);
+            UIHost.Render(chart);
+            var clip = chart.ActualSeriesClipRect;
+
+            UIHost.TouchBegan(chart, new CGPoint(clip.X + 50, clip.Y + 50));
+            UIHost.TouchMoved(chart, new CGPoint(clip.X + 60, clip.Y + 50));
+
+            Assert.Equal(1, counter.Moves);
+        }
+
+        [Fact]
+        public void SelectingAnIndexPastThePointsOfAPieWithALegendIsIgnored()
+        {
+            var pie = new FTPieSeries { ItemsSource = Points(), XBindingPath = "X", YBindingPath = "Y", SelectedDataPointColor = UIColor.Red };
+            var chart = new global::BriteZo.iOS.BriteZo { Frame = new CGRect(0, 0, 400, 300), Legend = { Visible = true } };
+            chart.Series.Add(pie);
+            chart.Behaviors.Add(new BriteZoSelectionBehavior());
+            UIHost.Render(chart);
+
+            pie.SelectedDataPointIndex = 5;
+
+            Assert.DoesNotContain(UIHost.Render(chart).Commands, c => c.FillColor?.ToString() == UIColor.Red.CGColor.ToString());
+        }
+
         static global::BriteZo.iOS.BriteZo TapInTheMiddleColumn(bool enableTooltip, double down, double duration)
         {
             var chart = NumericChart(new FTColumnSeries { ItemsSource = Points(), XBindingPath = "X", YBindingPath = "Y", EnableTooltip = enableTooltip });

@@ -149,12 +149,14 @@ namespace BriteZo.iOS.Tests
         [InlineData("EMA")]
         [InlineData("MACD")]
         [InlineData("RSI")]
+        [InlineData("ATR")]
         public void IndicatorWithAPeriodLongerThanTheDataDrawsNoLine(string kind)
         {
             FTTechnicalIndicator indicator = kind switch
             {
                 "EMA" => new FTEMAIndicator { Period = 5 },
                 "MACD" => new FTMACDIndicator { ShortPeriod = 2, LongPeriod = 4 },
+                "ATR" => new FTATRIndicator { Period = 14 },
                 _ => new FTRSIIndicator { Period = 4 },
             };
             indicator.SignalLineColor = UIColor.White;
@@ -193,6 +195,40 @@ namespace BriteZo.iOS.Tests
             Equal(new[] { (k2 + 2 * k3 + k4) / 4 }, stochastic.SignalLineValues);
             Assert.Equal(2, Strokes(ctx, UIColor.Red).Single().Points.Length);
             Assert.Single(Strokes(ctx, UIColor.Green).Single().Points);
+        }
+
+        [Theory]
+        [InlineData("Stochastic")]
+        [InlineData("RSI")]
+        public void HiddenIndicatorDrawsNoLines(string kind)
+        {
+            FTTechnicalIndicator indicator = kind == "RSI"
+                ? new FTRSIIndicator { Period = 2, UpperLineColor = UIColor.Red, LowerLineColor = UIColor.Red }
+                : new FTStochasticIndicator { Period = 3, KPeriod = 2, DPeriod = 2, PeriodLineColor = UIColor.Red, UpperLineColor = UIColor.Red, LowerLineColor = UIColor.Red };
+            indicator.SignalLineColor = UIColor.Red;
+            Indicate(Bars(Closes), indicator, out var chart);
+            UIHost.Render(chart);
+
+            indicator.Visible = false;
+
+            Assert.Empty(Strokes(UIHost.Render(chart), UIColor.Red));
+        }
+
+        [Fact]
+        public void TransposedIndicatorsPlotValuesAcrossAndBarsDown()
+        {
+            var ema = Indicate(Bars(Closes), new FTEMAIndicator { Period = 3, SignalLineColor = UIColor.Red }, out var chart);
+            var macd = Indicate(Bars(Closes), new FTMACDIndicator { ShortPeriod = 2, LongPeriod = 3, Trigger = 2, MACDType = BriteZoMACDType.Histogram, HistogramColor = UIColor.White }, out var macdChart);
+            foreach (var series in new FTCartesianSeries[] { (FTCartesianSeries)chart.Series[0], ema, (FTCartesianSeries)macdChart.Series[0], macd })
+                series.IsTransposed = true;
+
+            var line = Strokes(UIHost.Render(chart), UIColor.Red).Single();
+            var bars = Fills(UIHost.Render(macdChart), UIColor.White, "FillRect");
+
+            var clip = chart.SeriesClipRect;
+            Near(new CGPoint(clip.X + chart.SecondaryAxis.ValueToPoint(ema.YPoints[0]), clip.Y + chart.PrimaryAxis.ValueToPoint(2)), line.Points[0]);
+            Assert.Equal(5, bars.Count);
+            Assert.All(bars, bar => Assert.True(bar.Rect.Height > bar.Rect.Width && bar.Rect.Height < clip.Height / 5, "bar " + bar.Rect));
         }
 
         [Fact]
@@ -387,6 +423,19 @@ namespace BriteZo.iOS.Tests
             Assert.True(yLabel.X < plot.Left && Math.Abs(yLabel.Y - At(chart, 0, 4.7).Y) < 15);
             var xLabel = ctx.Commands.Single(c => c.Kind == "Text" && c.Text == "2.2").Points[0];
             Assert.True(xLabel.Y >= plot.Bottom && Math.Abs(xLabel.X - At(chart, 2.2, 0).X) < 20);
+        }
+
+        [Fact]
+        public void LineAnnotationsInPixelsNeedOnlyTheCoordinatesTheyUse()
+        {
+            var chart = XyChart(new FTColumnSeries(), (1, 2), (2, 4), (3, 6));
+            chart.Annotations.Add(new VerticalLineAnnotation { CoordinateUnit = ChartCoordinateUnit.Pixels, X1 = 100d, Y1 = 10, Y2 = 200, StrokeColor = UIColor.Green });
+            chart.Annotations.Add(new HorizontalLineAnnotation { CoordinateUnit = ChartCoordinateUnit.Pixels, X1 = 10d, X2 = 200d, Y1 = 50, StrokeColor = UIColor.Red });
+
+            var ctx = UIHost.Render(chart);
+
+            Assert.All(Strokes(ctx, UIColor.Green).Single().Points, p => Assert.Equal(100, (double)p.X, 1));
+            Assert.All(Strokes(ctx, UIColor.Red).Single().Points, p => Assert.Equal(50, (double)p.Y, 1));
         }
     }
 }

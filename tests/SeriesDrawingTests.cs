@@ -392,6 +392,69 @@ namespace BriteZo.iOS.Tests
             Assert.Contains(shapes, c => c.Kind == "StrokePath" && Math.Abs(c.Rect.Y - body.Bottom) < 0.5 && Math.Abs(c.Rect.Bottom - Py(chart, 4)) < 0.5);
         }
 
+        [Fact]
+        public void CandleWicksReachTheBodyWhenOpenAndCloseLieOutsideHighAndLow()
+        {
+            var items = new List<Item> { new Item { X = 1, Open = 12, High = 9, Low = 5, Close = 10 }, new Item { X = 2, Open = 5, High = 9, Low = 7, Close = 3 } };
+            var series = new FTCandleSeries { ItemsSource = items, XBindingPath = "X", Open = "Open", High = "High", Low = "Low", Close = "Close" };
+
+            UIHost.Render(Chart(series));
+
+            Assert.Equal(12, ((FTCandleSegment)series.Segments[0]).High);
+            Assert.Equal(3, ((FTCandleSegment)series.Segments[1]).Low);
+        }
+
+        [Fact]
+        public void StepLineZoomedInsideOneStepStillDrawsIt()
+        {
+            var items = Items(2, 8);
+            items[1].X = 10;
+            var series = new FTStepLineSeries { ItemsSource = items, XBindingPath = "X", YBindingPath = "Y" };
+            var chart = Chart(series);
+            chart.PrimaryAxis = new FTNumericalAxis { Minimum = NSNumber.FromDouble(4), Maximum = NSNumber.FromDouble(6) };
+
+            Assert.Contains(RedDrawing(UIHost.Render(chart)), c => c.Points.All(p => !double.IsNaN((double)p.X)));
+        }
+
+        [Fact]
+        public void StackingColumnsKeepOneSegmentForEachPointOfARepeatedCategory()
+        {
+            var items = new[] { new { X = "A", Y = 1.0 }, new { X = "A", Y = 2.0 }, new { X = "B", Y = 3.0 } };
+            var column = new FTStackingColumnSeries { ItemsSource = items, XBindingPath = "X", YBindingPath = "Y" };
+            var bar = new FTStackingBarSeries { ItemsSource = items, XBindingPath = "X", YBindingPath = "Y" };
+            foreach (var series in new FTSeries[] { column, bar })
+            {
+                var chart = Chart(series);
+                chart.PrimaryAxis = new FTCategoryAxis { ArrangeByIndex = false };
+                UIHost.Render(chart);
+                Assert.Equal(3, series.Segments.Count);
+            }
+        }
+
+        [Fact]
+        public void BubblesOfNegativeSizeStayWithinTheMaximumRadius()
+        {
+            var items = Items(3, 5);
+            (items[0].Size, items[1].Size) = (-20, 5);
+            var series = new FTBubbleSeries { ItemsSource = items, XBindingPath = "X", YBindingPath = "Y", Size = "Size" };
+
+            UIHost.Render(Chart(series));
+
+            Assert.All(series.Segments, s => Assert.InRange(((FTBubbleSegment)s).Radius, 0, (float)series.MaximumRadius * ChartBase.Density));
+        }
+
+        [Fact]
+        public void SingleValueRangeColumnIsCentredOnTheVisibleRange()
+        {
+            var series = new FTRangeColumnSeries { ItemsSource = Items(3, 5), XBindingPath = "X", High = "Y" };
+            var chart = Chart(series);
+            chart.SecondaryAxis = new FTNumericalAxis { Minimum = NSNumber.FromDouble(2), Maximum = NSNumber.FromDouble(10) };
+
+            var column = RedDrawing(UIHost.Render(chart)).First().Rect;
+
+            Assert.Equal(Py(chart, 6), (double)column.GetMidY(), 0);
+        }
+
         [Theory]
         [InlineData(ErrorBarType.Fixed, 1, 3, 5)]
         [InlineData(ErrorBarType.Percentage, 50, 2, 6)]
