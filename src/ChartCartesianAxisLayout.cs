@@ -113,15 +113,11 @@ namespace BriteZo.iOS
                     if (!axis.IsCrossedAxis())
                     {
                         rightPosition -= width;
+                        isLeft = false;
                     }
 
                     axis.ArrangeRect = axis.IsCrossedAxis() ? new RectangleF(0, top, width, height) : 
                                            new RectangleF(rightPosition, top, width, height);
-
-                    if (!axis.IsCrossedAxis())
-                    {
-                        isLeft = false;
-                    }
                 }
                 else
                 {
@@ -140,10 +136,6 @@ namespace BriteZo.iOS
                     if (!axis.IsCrossedAxis())
                     {
                         leftPosition += width;
-                    }
-
-                    if (!axis.IsCrossedAxis())
-                    {
                         isOpposedVertical = false;
                     }
                 }
@@ -162,15 +154,11 @@ namespace BriteZo.iOS
                     if (!axis.IsCrossedAxis())
                     {
                         topPosition -= height;
+                        isOpposedHorizontal = false;
                     }
 
                     axis.ArrangeRect = axis.IsCrossedAxis() ? new RectangleF(left, 0, width, height) : 
                                            new RectangleF(left, topPosition, width, height);
-
-                    if (!axis.IsCrossedAxis())
-                    {
-                        isOpposedHorizontal = false;
-                    }
                 }
                 else
                 {
@@ -188,10 +176,6 @@ namespace BriteZo.iOS
                     if (!axis.IsCrossedAxis())
                     {
                         bottomPosition += height;
-                    }
-
-                    if (!axis.IsCrossedAxis())
-                    {
                         isBottom = false;
                     }
                 }

@@ -1526,14 +1526,6 @@ public class FTBoxAndWhiskerSeries : FTXyDataSeries
 				{
 					YCollection.Insert(index, yObj);
 				}
-				if (replace && (ActualData.Count > index))
-				{
-					ActualData[index] = value;
-				}
-				else
-				{
-					ActualData.Insert(index, value);
-				}
 				DataCount = xValues.Count;
 				break;
 			case ChartValueType.DateTime:
@@ -1555,14 +1547,6 @@ public class FTBoxAndWhiskerSeries : FTXyDataSeries
 				else
 				{
 					YCollection.Insert(index, yObj);
-				}
-				if (replace && (ActualData.Count > index))
-				{
-					ActualData[index] = value;
-				}
-				else
-				{
-					ActualData.Insert(index, value);
 				}
 				DataCount = dtValues.Count;
 				break;
@@ -1586,18 +1570,21 @@ public class FTBoxAndWhiskerSeries : FTXyDataSeries
 				{
 					YCollection.Insert(index, yObj);
 				}
-				if (replace && (ActualData.Count > index))
-				{
-					ActualData[index] = value;
-				}
-				else
-				{
-					ActualData.Insert(index, value);
-				}
 				DataCount = stringValues.Count;
 				break;
 			default:
 				return;
+		}
+
+		// ActualData follows the same insert-or-replace rule, so item positions match the value
+		// lists.
+		if (replace && (ActualData.Count > index))
+		{
+			ActualData[index] = value;
+		}
+		else
+		{
+			ActualData.Insert(index, value);
 		}
 	}
 

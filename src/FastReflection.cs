@@ -114,20 +114,11 @@ namespace BriteZo.iOS
 		protected abstract TValue Create(TKey key);
 
 		/// <summary>
-		/// Lookups go through a lock on the cache first, and on a miss the entry is re-checked under
-		/// the same lock, so each key is created once.
+		/// Lookups and misses go through one lock on the cache, so each key is created once.
 		/// </summary>
 		public TValue Get(TKey key)
 		{
 			TValue value = default;
-			lock (cache)
-			{
-				if (cache.TryGetValue(key, out value))
-				{
-					return value;
-				}
-			}
-
 			lock (cache)
 			{
 				if (!cache.TryGetValue(key, out value))

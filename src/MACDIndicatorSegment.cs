@@ -199,13 +199,13 @@ namespace BriteZo.iOS
             int candleCount = (macdIndicator.LongPeriod <= 0 ? 1 : macdIndicator.LongPeriod) + (macdIndicator.Trigger <= 0 ? 1 : macdIndicator.Trigger) - 2;
             int drawCount = macdIndicator.DataCount - candleCount;
             var rect = macdIndicator.Chart.ActualSeriesClipRect;
+            bool isTransposed = macdIndicator.IsTransposed();
             // The clip length along the categories (its height when transposed) is shared evenly
             // among the drawn bars, and 20% of each slot is left empty on each side. For example,
             // a width of 300 and 60 bars give slots of 5 with a gap of 1 per side, so each bar is
             // 3 wide.
-            var candleWidth = (double)(macdIndicator.IsTransposed() ? rect.Height : rect.Width) / drawCount;
+            var candleWidth = (double)(isTransposed ? rect.Height : rect.Width) / drawCount;
             var gap = candleWidth * 20 / 100;
-            bool isTransposed = macdIndicator.IsTransposed();
             var xAxis = macdIndicator.GetActualXAxis();
             var yAxis = macdIndicator.GetActualYAxis();
             var xValues = macdIndicator.XValues as List<double>;
