@@ -223,10 +223,9 @@ namespace BriteZo.iOS.Tests
         [Fact]
         public void PolarStripLineRedrawsAtItsNewStartWithEverySavedStateRestored()
         {
-            var chart = new global::BriteZo.iOS.BriteZo { Frame = new CGRect(0, 0, 400, 300), PrimaryAxis = new FTNumericalAxis(), SecondaryAxis = new FTNumericalAxis() };
+            var chart = NumericChart(new FTPolarSeries { ItemsSource = Points(), XBindingPath = "X", YBindingPath = "Y" });
             var strip = new BriteZoNumericalStripLine { Start = 1, Width = 1, BackgroundColor = UIColor.Green };
             ((FTNumericalAxis)chart.PrimaryAxis).StripLines.Add(strip);
-            chart.Series.Add(new FTPolarSeries { ItemsSource = Points(), XBindingPath = "X", YBindingPath = "Y" });
             var before = Fills(UIHost.Render(chart), UIColor.Green).Single();
 
             strip.Start = 40;
@@ -262,8 +261,8 @@ namespace BriteZo.iOS.Tests
         public void SelectingAnIndexPastThePointsOfAPieWithALegendIsIgnored()
         {
             var pie = new FTPieSeries { ItemsSource = Points(), XBindingPath = "X", YBindingPath = "Y", SelectedDataPointColor = UIColor.Red };
-            var chart = new global::BriteZo.iOS.BriteZo { Frame = new CGRect(0, 0, 400, 300), Legend = { Visible = true } };
-            chart.Series.Add(pie);
+            var chart = NumericChart(pie);
+            chart.Legend.Visible = true;
             chart.Behaviors.Add(new BriteZoSelectionBehavior());
             UIHost.Render(chart);
 
