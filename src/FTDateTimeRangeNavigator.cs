@@ -901,6 +901,8 @@ namespace BriteZo.iOS
             }
             LowerLabelPositions.RemoveAllObjects();
             UpperLabelPositions.RemoveAllObjects();
+            _lowerLabelValuesInDate.RemoveAllObjects();
+            _upperLabelValuesInDate.RemoveAllObjects();
             // The old label texts are released and set to null. If no interval is set this time,
             // MeasureLabels and NeedsDisplayLabels see null and skip those labels.
             if (_upperLabelTextContainer != null)
@@ -1173,7 +1175,7 @@ namespace BriteZo.iOS
                 {
                     // A touch between the thumbs, within the plot height, grabs both thumbs so
                     // that the whole range drags.
-                    rect = new CGRect((double)(LeftThumbPosition), (double)(_marginTop), (double)(RightThumbPosition - LeftThumbPosition), (double)(ContentContainer.Frame.Size.Height));
+                    rect = new CGRect((double)(ContentContainer.Frame.Location.X + LeftThumbPosition), (double)(ClipRect.Location.Y + _marginTop), (double)(RightThumbPosition - LeftThumbPosition), (double)(ContentContainer.Frame.Size.Height));
                     if (rect.Contains(_previousTouchPoint))
                     {
                         _isLeftThumbHighlighted = true;
@@ -1225,10 +1227,10 @@ namespace BriteZo.iOS
                 {
                     _startValue += minutes;
 
-                    // When the left thumb is dragged past the right one, the values are swapped
+                    // When the left thumb alone is dragged past the right one, the values are swapped
                     // and control passes to the right thumb. This keeps _startValue ≤ _endValue,
                     // and the drag carries on moving the other end without a jump.
-                    if (_startValue > _endValue)
+                    if (_startValue > _endValue && !moveRightThumb)
                     {
                         double temp = _startValue;
                         _startValue = _endValue;
@@ -1237,12 +1239,12 @@ namespace BriteZo.iOS
                         _isRightThumbHighlighted = true;
                         // After a swap, the new end is bounded between the new start and the
                         // maximum. In the normal case the start is bounded between the minimum and
-                        // the current end.
+                        // the current end, or the maximum when the end moves with it.
                         _endValue = RangeNavigatorUtil.CheckBound(_endValue, _maximumValue, _startValue);
                     }
                     else
                     {
-                        _startValue = RangeNavigatorUtil.CheckBound(_startValue, _endValue, _minimumValue);
+                        _startValue = RangeNavigatorUtil.CheckBound(_startValue, moveRightThumb ? _maximumValue : _endValue, _minimumValue);
                     }
                 }
                 if (moveRightThumb)
@@ -1381,6 +1383,7 @@ namespace BriteZo.iOS
                         if (_tooltipDisplayMode == FTRangeNavigatorTooltipDisplayMode.OnDemand)
                         {
                             _isTooltipVisible = true;
+                            _timerTooltip?.Invalidate();
                             _timerTooltip = NSTimer.CreateScheduledTimer(1, (NSTimer timer) =>
                             {
                                 StopTimerTooltip(timer);
@@ -1454,15 +1457,17 @@ namespace BriteZo.iOS
         /// <summary>
         /// Returns the nearest segment boundary, in seconds, to the given value. For example, with
         /// boundaries at 0 and 100 s, 60 snaps to 100 and 40 snaps to 0. A value at or below the
-        /// first boundary returns 0, and one above the last boundary returns the last boundary. An
-        /// empty boundary list cannot be used here, because the last element is read first.
+        /// first boundary returns 0, and one above the last boundary returns the last boundary. With
+        /// an empty boundary list the value is returned as it is.
         /// </summary>
         double SnapThumbTo(double currentTouchPoint)
         {
             double calTouchPoint = 0;
             // Snapping uses the same row whose grid lines are shown. The upper row is used only
-            // when the major grid is on and the minor grid is off.
-            NSMutableArray labelPosition = (_majorScaleStyle.ShowGridLines && _minorScaleStyle.ShowGridLines == false) ? UpperLabelPositions : LowerLabelPositions;
+            // when the major grid is on and the minor grid is off, or when the lower row is empty.
+            NSMutableArray labelPosition = (_majorScaleStyle.ShowGridLines && _minorScaleStyle.ShowGridLines == false) || LowerLabelPositions.Count == 0 ? UpperLabelPositions : LowerLabelPositions;
+            if (labelPosition.Count == 0)
+                return currentTouchPoint;
             double bR = SecondsForValue(Convert.ToDouble(labelPosition.GetItem<NSObject>(labelPosition.Count - 1)));
             for (nuint i = 1; i < labelPosition.Count; i++)
             {
@@ -1779,6 +1784,8 @@ namespace BriteZo.iOS
             {
                 _totalWeeks = weeks + 52 * (toDateComponents.Year - fromDateComponents.Year);
             }
+            // The last days of December can lie in week 1, so the days set a floor for the count.
+            _totalWeeks = Math.Max(_totalWeeks, _totalDays / 7);
             // The track covers exactly the seconds from Minimum to Maximum, with 0 at Minimum. All
             // slider values and positions are relative to this range.
             _totalSeconds = Calendar.Components(NSCalendarUnit.Second, _minimum, _maximum, 0).Second;
@@ -2967,12 +2974,14 @@ namespace BriteZo.iOS
 
             if (_timer != null)
             {
+                _timer.Invalidate();
                 _timer.Dispose();
                 _timer = null;
             }
 
             if (_timerTooltip != null)
             {
+                _timerTooltip.Invalidate();
                 _timerTooltip.Dispose();
                 _timerTooltip = null;
             }

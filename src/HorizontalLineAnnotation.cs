@@ -164,6 +164,7 @@ namespace BriteZo.iOS
                 isIndexed = yAxis.OpposedPosition;
                 if (!xAxis.IsVertical)
                 {
+                    isVertical = false;
                     // A missing X1 or X2 stretches the line across the full series clip rectangle.
                     x1 = X1 == null ? (isIndexed ? rect.Right : rect.Left) : chart.ValueToPoint(xAxis, x1);
                     x2 = X2 == null ? (isIndexed ? rect.Left : rect.Right) : chart.ValueToPoint(xAxis, x2);
@@ -237,17 +238,17 @@ namespace BriteZo.iOS
 
                 if (!isIndexed)
                 {
-                    if (style != null)
+                    if (style != null && !isVertical)
                     {
                         padding += (style.LabelsPosition == BriteZoAxisElementPosition.Inside ? labelWidth : 0);
-                        // With Inside labels, the line start moves by the label width so the line
-                        // does not run under the label.
+                        // With Inside labels, the start of a horizontal line moves by the label width
+                        // so the line does not run under the label.
                         this.XPosition1 = this.XPosition1 + (style.LabelsPosition == BriteZoAxisElementPosition.Inside ? labelWidth : 0);
                     }
                 }
                 else
                 {
-                    if (style != null)
+                    if (style != null && !isVertical)
                     {
                         padding -= (style.LabelsPosition == BriteZoAxisElementPosition.Inside ? labelWidth : 0);
                         this.XPosition1 = this.XPosition1 - (style.LabelsPosition == BriteZoAxisElementPosition.Inside ? labelWidth : 0);

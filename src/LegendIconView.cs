@@ -43,8 +43,9 @@ namespace BriteZo.iOS
             var rect = this.IconRect;
 
             // A trendline takes precedence over the series: when Trendline is set, its icon
-            // setting and its type decide the shape, and Series is not read in this branch.
-            BriteZoLegendIcon icon = Trendline != null ? Trendline.LegendIcon : Series.LegendIcon;
+            // setting and its type decide the shape, and Series is not read in this branch. With
+            // neither set, SeriesType is taken, which leaves the icon blank.
+            BriteZoLegendIcon icon = Trendline != null ? Trendline.LegendIcon : Series?.LegendIcon ?? BriteZoLegendIcon.SeriesType;
 
             // An icon value not listed here draws nothing, which leaves the layer blank.
             switch (icon)

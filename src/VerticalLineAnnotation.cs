@@ -31,7 +31,7 @@ public class VerticalLineAnnotation: LineAnnotation
     private SizeF labelSize;
 
     /// <summary>
-    /// Starts true and is set to false when the x-axis is vertical, which makes the line run
+    /// Starts true and is false only while the x-axis is vertical, which makes the line run
     /// horizontally. It picks where the axis label goes and which text-alignment helper is used.
     /// </summary>
     private bool isVertical = true;
@@ -141,6 +141,7 @@ public class VerticalLineAnnotation: LineAnnotation
             opposed = xAxis.OpposedPosition;
             if (!xAxis.IsVertical)
             {
+                isVertical = true;
                 xPos = currentChart.ValueToPoint(xAxis, xPos);
                 xPos2 = currentChart.ValueToPoint(xAxis, xPos2);
                 // A NaN Y1 or Y2 extends the line to the plot edge. With clip top 20 and bottom

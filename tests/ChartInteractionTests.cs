@@ -66,6 +66,18 @@ namespace BriteZo.iOS.Tests
             Assert.True(line.Visible);
             Assert.Same(column, clicked.Series);
         }
+
+        [Fact]
+        public void ALegendIconWithNoSeriesOrTrendlineIsBlank()
+        {
+            var icon = new LegendIconView { IconRect = new CGRect(0, 0, 20, 20) };
+            var ctx = CGContext.CreateRecording(icon.IconRect);
+
+            icon.DrawInContext(ctx);
+
+            Assert.Empty(ctx.Commands);
+        }
+
         [Fact]
         public void ALegendIconOfACustomGradientPaletteIsAPatternPaintedWithItsStops()
         {
@@ -404,6 +416,73 @@ namespace BriteZo.iOS.Tests
             Assert.Equal(((DateTime)navigator.ViewRangeStart, (DateTime)navigator.ViewRangeEnd), listener.Ranges.Single());
             Assert.True((DateTime)navigator.ViewRangeEnd > new DateTime(2026, 12, 15));
             UIHost.TouchEnded(navigator, new CGPoint(thumb.GetMidX() + 30, thumb.GetMidY()));
+        }
+
+        [Fact]
+        public void ADisposedNavigatorIsNotCalledBackByItsDeferredOrTooltipTimer()
+        {
+            var listener = new RangeRecorder();
+            var navigator = December(listener);
+            var tapped = December(null);
+            var thumb = navigator.RightThumbRect;
+            UIHost.TouchBegan(navigator, new CGPoint(thumb.GetMidX(), thumb.GetMidY()));
+            UIHost.TouchMoved(navigator, new CGPoint(thumb.GetMidX() + 30, thumb.GetMidY()));
+            UIHost.Tap(tapped, new CGPoint(300, 60));
+            listener.Ranges.Clear();
+
+            navigator.Dispose();
+            tapped.Dispose();
+            NSRunLoop.Current.RunUntil(NSDate.Now.AddSeconds(1.1));
+
+            Assert.Empty(listener.Ranges);
+        }
+
+        static void DragRight(FTDateTimeRangeNavigator navigator, double fromX, double distance)
+        {
+            double y = (double)navigator.LeftThumbRect.GetMidY();
+            UIHost.TouchBegan(navigator, new CGPoint(fromX, y));
+            UIHost.TouchMoved(navigator, new CGPoint(fromX + distance, y));
+            UIHost.TouchEnded(navigator, new CGPoint(fromX + distance, y));
+        }
+
+        [Theory]
+        [InlineData(FTDateTimeRangeNavigatorIntervalType.Month, 1)] // Only the upper row has boundaries.
+        [InlineData(FTDateTimeRangeNavigatorIntervalType.Hour, 11)] // Hours don't fit, so neither row has any.
+        public void WithASingleIntervalAThumbSnapsToTheUpperRowOrStaysWhereItIsDropped(FTDateTimeRangeNavigatorIntervalType interval, int day)
+        {
+            var navigator = December(null);
+            navigator.AllowSnapping = true;
+            navigator.Intervals = new NSMutableArray();
+            navigator.Intervals.Add(NSNumber.FromNInt((int)interval));
+            UIHost.Render(navigator);
+
+            DragRight(navigator, (double)navigator.LeftThumbRect.GetMidX(), 40);
+
+            Assert.Equal(new DateTime(2026, 12, day), ((DateTime)navigator.ViewRangeStart).Date);
+        }
+
+        [Fact]
+        public void ARangeThatEndsInWeekOneOfTheNextYearShowsAllItsWeeks()
+        {
+            var texts = Texts(UIHost.Render(December(null)));
+
+            Assert.Equal(new[] { "Week 49", "Week 50", "Week 51", "Week 52" }, texts.Where(t => t.StartsWith("Week")));
+        }
+
+        [Theory]
+        [InlineData(0, 120)] // One move longer than the range is wide.
+        [InlineData(60, 20)] // The track starts at the left inset.
+        public void DraggingBetweenTheThumbsMovesTheRangeAndKeepsItsLength(int leftInset, int distance)
+        {
+            var navigator = December(null);
+            navigator.EdgeInsets = new UIEdgeInsets(0, leftInset, 0, 0);
+            navigator.SetNeedsLayout();
+            UIHost.Render(navigator);
+
+            DragRight(navigator, (double)navigator.RightThumbRect.X - 10, distance);
+
+            Assert.True((DateTime)navigator.ViewRangeStart > new DateTime(2026, 12, 9));
+            Assert.Equal(7, ((DateTime)navigator.ViewRangeEnd - (DateTime)navigator.ViewRangeStart).TotalDays, 3);
         }
 
         [Fact]

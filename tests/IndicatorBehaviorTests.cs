@@ -426,6 +426,26 @@ namespace BriteZo.iOS.Tests
         }
 
         [Fact]
+        public void LineAnnotationsStayUprightWhenTheAxesSwapAndGoBackWhenTheySwapBack()
+        {
+            var chart = XyChart(new FTColumnSeries(), (1, 2), (2, 4), (3, 6));
+            var horizontal = new HorizontalLineAnnotation { Y1 = 4.7, ShowAxisLabel = true, StrokeColor = UIColor.Red };
+            horizontal.AxisLabelStyle.LabelsPosition = BriteZoAxisElementPosition.Inside;
+            chart.Annotations.Add(horizontal);
+            chart.Annotations.Add(new VerticalLineAnnotation { X1 = 2.2, ShowAxisLabel = true, StrokeColor = UIColor.Green });
+            Func<CGContext, string> labels = ctx => string.Join(" ", ctx.Commands.Where(c => c.Text == "4.7" || c.Text == "2.2").Select(c => c.Points[0]));
+            var before = labels(UIHost.Render(chart));
+            var series = (FTCartesianSeries)chart.Series[0];
+
+            series.IsTransposed = true;
+            var swapped = Strokes(UIHost.Render(chart), UIColor.Red).Single();
+            series.IsTransposed = false;
+
+            Assert.Equal((double)swapped.Points[0].X, (double)swapped.Points[1].X, 1);
+            Assert.Equal(before, labels(UIHost.Render(chart)));
+        }
+
+        [Fact]
         public void LineAnnotationsInPixelsNeedOnlyTheCoordinatesTheyUse()
         {
             var chart = XyChart(new FTColumnSeries(), (1, 2), (2, 4), (3, 6));
