@@ -491,12 +491,9 @@ namespace BriteZo.iOS.Tests
             var navigator = December(null);
             var left = navigator.LeftThumbRect;
             var right = navigator.RightThumbRect;
-            var from = new CGPoint(left.GetMidX(), left.GetMidY());
             double beyond = (double)(right.X - left.X) * 2;
 
-            UIHost.TouchBegan(navigator, from);
-            UIHost.TouchMoved(navigator, new CGPoint(from.X + beyond, from.Y));
-            UIHost.TouchEnded(navigator, new CGPoint(from.X + beyond, from.Y));
+            DragRight(navigator, (double)left.GetMidX(), beyond);
 
             Assert.Equal(new DateTime(2026, 12, 15), (DateTime)navigator.ViewRangeStart);
             Assert.Equal(22, ((DateTime)navigator.ViewRangeEnd - new DateTime(2026, 12, 1)).TotalDays + 1, 1);
